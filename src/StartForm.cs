@@ -1508,9 +1508,9 @@ namespace Transcribent
 			xmlReader.XmlResolver = null;
 
 			// create validator for xml data
-			XmlValidatingReader validator = new XmlValidatingReader(xmlReader);
+			XmlReaderSettings validator = new XmlReaderSettings();
 			validator.XmlResolver = null;
-			XmlSchemaCollection schemaCollection = new XmlSchemaCollection();
+			XmlSchemaSet schemaCollection = new XmlSchemaSet();
 			ValidationError = false;
 			ValidationErrors = "";
 
@@ -1523,10 +1523,11 @@ namespace Transcribent
 				validator.Schemas.Add( schemaCollection );
 				validator.ValidationType = ValidationType.Schema;
 				validator.ValidationEventHandler += eventHandler;
+				XmlReader reader = XmlReader.Create(xmlReader, validator);
 			
 				// read through XML data
 				do{}
-				while(validator.Read());
+				while(reader.Read());
 			}
 			
 			catch(Exception er ) 
@@ -2648,8 +2649,8 @@ namespace Transcribent
 			int siblingBonus = appState.bonusForSimilarPrecedingTags;
 			int contextBonus = appState.bonusForSimilarContextElement;
 			int contextCounter = appState.maxSearchDepth;
-			s1 = Regex.Replace(s1.Substring(s1.LastIndexOf('>')+1),@"[/s]+"," ").Trim().ToLower();
-			s2 = Regex.Replace(s2.Substring(s2.LastIndexOf('>')+1),@"[/s]+"," ").Trim().ToLower();
+			s1 = Regex.Replace(s1.Substring(s1.LastIndexOf('>')+1),@"[\s]+"," ").Trim().ToLower();
+			s2 = Regex.Replace(s2.Substring(s2.LastIndexOf('>')+1),@"[\s]+"," ").Trim().ToLower();
 			int l1=s1.Length-1;
 			int l2=s2.Length-1;
 			int t=0;

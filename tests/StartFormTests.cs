@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Transcribent.Tests
+{
+	public class StartFormTests
+	{
+		const string Archive = "<Transcribent Code=\"AB\">Anna Bakker</Transcribent></Transcribenten>"
+			+ "<Archief><Naam>Oud archief</Naam><Omschrijving/><Inventaris><Nummer>1</Nummer><Datum>1650</Datum><Naam>Protocol</Naam><Omschrijving/>"
+			+ "<Folio Nummer=\"001\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Eerst</p><p>Compareerde <Persoon>Hendrick Jansen</Persoon> in <Plaats>Varsseveld</Plaats></p></Transcriptie></Folio>"
+			+ "</Inventaris></Archief>";
+
+		static void Pick(StartForm form, params string[] boxes)
+		{
+			foreach (string box in boxes)
+			{
+				Ui.Get<ComboBox>(form, box).SelectedIndex = 0;
+				Application.DoEvents();
+			}
+		}
+
+		static StartForm OpenFolio()
+		{
+			StartForm form = Ui.Start(Archive);
+			Pick(form, "transcribentBox", "archiefBox", "inventarisBox", "folioBox");
+			return form;
+		}
+
+		static RichTextBox Box(StartForm form)
+		{
+			return Ui.Get<RichTextBox>(form, "transcriptieBox");
+		}
+
+		static XmlNode Folio(StartForm form)
+		{
+			return Ui.Get<XmlNode>(form, "activeFolio");
+		}
+
+		[Fact]
+		public void CursorInATagGivesItsPathWithSiblingCounts()
+		{
+			StartForm form = OpenFolio();
+			RichTextBox box = Box(form);
+			box.SelectionStart = box.Text.IndexOf("Hendrick") + 2;
+			Assert.Equal("Transcriptie/p[2]/Persoon[1]", Ui.Get<string>(form, "activeXpath"));
+			Assert.Equal("Persoon", Ui.Get<string>(form, "activeTag"));
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void ReplaceFormReplacesTheSelectedTextInTheFolio()
+		{
+			StartForm form = OpenFolio();
+			RichTextBox box = Box(form);
+			box.Select(box.Text.IndexOf("Hendrick"), "Hendrick".Length);
+			Ui.Answer<ReplaceForm>(f =>
+			{
+				Ui.Get<TextBox>(f, "toBox").Text = "Hendrik";
+				Ui.Press(f, "okButton");
+			});
+			Ui.Call(form, "replaceItem_Click", form, EventArgs.Empty);
+			Assert.Equal("Hendrik Jansen", Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
+			Assert.Equal("AB", Folio(form).Attributes["Transcriptie"].Value);
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void NewTranscriberFromTheStartupDialogIsAddedAndSelected()
+		{
+			StartForm form = Ui.Start(Archive, d =>
+			{
+				Ui.Get<TextBox>(d, "nameBox").Text = "piet de  vries";
+				Ui.AnswerMessage(DialogResult.OK);
+				Ui.Press(d, "okButton");
+			});
+			Assert.Equal("Piet De Vries", Ui.Get<ComboBox>(form, "transcribentBox").SelectedItem);
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Ui.Folder + "Xml/Archieven.xml");
+			Assert.Equal("PDV", saved.SelectSingleNode("//Transcribent[.='Piet De Vries']/@Code").Value);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void ImportedTextIsTaggedWithTheElementChosenInTheSuggestionForm()
+		{
+			StartForm form = OpenFolio();
+			string file = Path.Combine(Ui.Folder, "import.txt");
+			File.WriteAllText(file, "Klaas");
+			Ui.AnswerFile(Ui.Get<OpenFileDialog>(form, "openFileDialog"), file);
+			Ui.Answer<SuggestionForm>(f =>
+			{
+				Ui.Get<ListBox>(f, "elementBox").SelectedItem = "Persoon";
+				Ui.Press(f, "okButton");
+			});
+			Ui.Call(form, "importItem_Click", form, EventArgs.Empty);
+			XmlDocument archieven = Ui.Get<XmlDocument>(form, "archieven");
+			Assert.Equal("Klaas", archieven.SelectSingleNode("//Archief[Naam='Archief " + file + "']//p/Persoon").InnerText);
+			Ui.Close(form, DialogResult.No);
+		}
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Transcribent;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Transcribent.Tests
+{
+	/// <summary>
+	/// Starts the program's main window on archives of the test's own, and answers its modal
+	/// dialogs the way a person would: fill the boxes, press the button.
+	/// </summary>
+	static class Ui
+	{
+		public static string Folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+
+		public static StartForm Start(string archives, Action<StartupDialog> answer = null)
+		{
+			File.WriteAllText(Folder + "Xml/Archieven.xml", "<Archieven><Transcribenten>" + archives + "</Archieven>");
+			File.Delete(Folder + "Xml/Transcribent.xml");
+			Directory.SetCurrentDirectory(Folder);
+			Answer<StartupDialog>(answer ?? (d => Press(d, "okButton")));
+			StartForm form = new StartForm();
+			// the test host leaves the slash off the program's folder
+			form.GetType().GetField("path", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, Folder);
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		/// <summary>Acts on the next form of type T that opens, from within its modal loop.</summary>
+		public static void Answer<T>(Action<T> act) where T : Form
+		{
+			Answer(f => f is T, f => act((T) f));
+		}
+
+		/// <summary>Answers the next message box with the given button.</summary>
+		public static void AnswerMessage(DialogResult result)
+		{
+			Answer(IsDialogOfMono, f => f.DialogResult = result);
+		}
+
+		/// <summary>Answers the next open file dialog with the given file.</summary>
+		public static void AnswerFile(FileDialog dialog, string file)
+		{
+			Answer(IsDialogOfMono, f =>
+			{
+				Get<ComboBox>(dialog, "fileNameComboBox").Text = file;
+				Get<Button>(dialog, "openSaveButton").PerformClick();
+			});
+		}
+
+		static bool IsDialogOfMono(Form f)
+		{
+			return f.GetType().Assembly == typeof(Form).Assembly;
+		}
+
+		static void Answer(Predicate<Form> which, Action<Form> act)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (which(f) && f.Visible)
+					{
+						timer.Stop();
+						act(f);
+						return;
+					}
+				}
+			};
+			timer.Start();
+		}
+
+		public static void Press(Form form, string button)
+		{
+			Get<Button>(form, button).PerformClick();
+		}
+
+		public static T Get<T>(object o, string field)
+		{
+			for (Type t = o.GetType(); ; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+				if (f != null) return (T) f.GetValue(o);
+			}
+		}
+
+		public static object Call(object o, string method, params object[] args)
+		{
+			return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(o, args);
+		}
+
+		/// <summary>Closes the window, answering its question (quit? or save?) with the given button.</summary>
+		public static void Close(StartForm form, DialogResult answer = DialogResult.OK)
+		{
+			AnswerMessage(answer);
+			form.Close();
+			form.Dispose();
+		}
+	}
+}
