@@ -1340,7 +1340,7 @@ namespace Transcribent
 							transcriptieBox.SelectedText="";
 							if (s.Equals("<"))
 							{
-								Point p = transcriptieBox.GetPositionFromCharIndex(selection[0]);
+								Point p = transcriptieBox.GetPositionFromCharIndex(transcriptieBox.SelectionStart);
 								getAllowedNodes(activeTag);
 								contextMenu.Show(this.transcriptieBox,p);
 							}
@@ -1818,17 +1818,17 @@ namespace Transcribent
 					}
 	
 					// trick with the > and < key
-					if (e.KeyValue==190 && e.Shift)
+					if ((int) e.KeyCode==190 && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
 					}
-					if (e.KeyValue==188 && e.Shift)
+					if ((int) e.KeyCode==188 && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
 					}
-					if (e.KeyValue==55 && e.Shift)
+					if ((int) e.KeyCode==55 && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
@@ -2730,6 +2730,7 @@ namespace Transcribent
 					newstring = newstring.Replace("&gt;",">");
 					newstring = newstring.Replace("&lt;","<");
 					output.InnerXml = newstring;
+					output.DocumentElement.RemoveChild(output.SelectSingleNode("/Archieven/Transcribenten"));
 					archieven.SelectSingleNode("/Archieven").InnerXml = archieven.SelectSingleNode("/Archieven").InnerXml +  output.SelectSingleNode("/Archieven").InnerXml; 
 					statusBar.Text="Analyzed "+file+" and added to archives.";
 					transcribentBox_SelectedIndexChanged(transcribentBox,null);

@@ -8,9 +8,13 @@ namespace Transcribent.Tests
 {
 	public class StartFormTests
 	{
-		const string Archive = "<Transcribent Code=\"AB\">Anna Bakker</Transcribent></Transcribenten>"
+		internal const string Archive = "<Transcribent Code=\"AB\">Anna Bakker</Transcribent><Transcribent Code=\"CD\">Cor Dekker</Transcribent></Transcribenten>"
 			+ "<Archief><Naam>Oud archief</Naam><Omschrijving/><Inventaris><Nummer>1</Nummer><Datum>1650</Datum><Naam>Protocol</Naam><Omschrijving/>"
 			+ "<Folio Nummer=\"001\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Eerst</p><p>Compareerde <Persoon>Hendrick Jansen</Persoon> in <Plaats>Varsseveld</Plaats></p></Transcriptie></Folio>"
+			+ "<Folio Nummer=\"002\" Transcriptie=\"CD\" Controle=\"\"><Transcriptie><p>Door <Persoon>Cor</Persoon></p></Transcriptie></Folio>"
+			+ "<Folio Nummer=\"003\" Transcriptie=\"CD\" Controle=\"AB\"><Transcriptie><p>Klaar</p></Transcriptie></Folio>"
+			+ "</Inventaris><Inventaris><Nummer>2</Nummer><Datum>1700</Datum><Naam>Schepenen</Naam><Omschrijving/>"
+			+ "<Sub><Nummer>1</Nummer><Naam>Akten</Naam><Datum>1701</Datum><Folio Nummer=\"1r\" Transcriptie=\"\" Controle=\"\"><Locatie>scan.png</Locatie><Transcriptie/></Folio></Sub>"
 			+ "</Inventaris></Archief>";
 
 		static void Pick(StartForm form, params string[] boxes)
@@ -22,10 +26,11 @@ namespace Transcribent.Tests
 			}
 		}
 
-		static StartForm OpenFolio()
+		internal static StartForm OpenFolio(int folio = 0)
 		{
 			StartForm form = Ui.Start(Archive);
 			Pick(form, "transcribentBox", "archiefBox", "inventarisBox", "folioBox");
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = folio;
 			return form;
 		}
 

@@ -37,10 +37,21 @@ namespace Transcribent.Tests
 			Answer(f => f is T, f => act((T) f));
 		}
 
-		/// <summary>Answers the next message box with the given button.</summary>
-		public static void AnswerMessage(DialogResult result)
+		/// <summary>Answers the next message boxes, one after the other, with the given buttons.</summary>
+		public static void AnswerMessage(params DialogResult[] results)
 		{
-			Answer(IsDialogOfMono, f => f.DialogResult = result);
+			Answer(IsDialogOfMono, f =>
+			{
+				if (results.Length > 1) AnswerMessage(Rest(results));
+				f.DialogResult = results[0];
+			});
+		}
+
+		static DialogResult[] Rest(DialogResult[] results)
+		{
+			DialogResult[] rest = new DialogResult[results.Length - 1];
+			Array.Copy(results, 1, rest, 0, rest.Length);
+			return rest;
 		}
 
 		/// <summary>Answers the next open file dialog with the given file.</summary>
@@ -55,10 +66,10 @@ namespace Transcribent.Tests
 
 		static bool IsDialogOfMono(Form f)
 		{
-			return f.GetType().Assembly == typeof(Form).Assembly;
+			return f.GetType().Assembly == typeof(Form).Assembly && f.DialogResult == DialogResult.None;
 		}
 
-		static void Answer(Predicate<Form> which, Action<Form> act)
+		public static void Answer(Predicate<Form> which, Action<Form> act)
 		{
 			Timer timer = new Timer();
 			timer.Interval = 50;
@@ -75,6 +86,21 @@ namespace Transcribent.Tests
 				}
 			};
 			timer.Start();
+		}
+
+		/// <summary>Acts on the context menu while it is up, after closing it as a click outside would.
+		/// Mono's menu loop runs no timers, so the answer is posted to the window from another thread.</summary>
+		public static void AnswerMenu(Control window, ContextMenu menu, Action<ContextMenu> act)
+		{
+			new System.Threading.Thread(() =>
+			{
+				System.Threading.Thread.Sleep(300);
+				window.BeginInvoke(new MethodInvoker(() =>
+				{
+					menu.GetType().GetMethod("Hide", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null);
+					act(menu);
+				}));
+			}).Start();
 		}
 
 		public static void Press(Form form, string button)

@@ -1,0 +1,250 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Transcribent.Tests
+{
+	/// <summary>
+	/// The jobs of a transcriber, run through the main window as a person would.
+	/// </summary>
+	public class TranscriptionTests
+	{
+		static StartForm Open(int folio = 0)
+		{
+			return StartFormTests.OpenFolio(folio);
+		}
+
+		static RichTextBox Box(StartForm form)
+		{
+			return Ui.Get<RichTextBox>(form, "transcriptieBox");
+		}
+
+		static XmlNode Folio(StartForm form)
+		{
+			return Ui.Get<XmlNode>(form, "activeFolio");
+		}
+
+		static void Click(StartForm form, string item)
+		{
+			Ui.Get<MenuItem>(form, item).PerformClick();
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void RestartSelectsTheLastTranscriberAndFolio()
+		{
+			StartForm form = Open(1);
+			Ui.Close(form);
+			Ui.Answer<StartupDialog>(d => Ui.Press(d, "okButton"));
+			form = new StartForm();
+			typeof(StartForm).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, Ui.Folder);
+			form.Show();
+			Application.DoEvents();
+			Assert.Equal("Anna Bakker", Ui.Get<ComboBox>(form, "transcribentBox").SelectedItem);
+			Assert.Equal("002", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
+			Assert.Contains("Door", Box(form).Text);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void NameTypedInTheTranscriberBoxIsAddedAsTranscriber()
+		{
+			StartForm form = Ui.Start(StartFormTests.Archive);
+			ComboBox names = Ui.Get<ComboBox>(form, "transcribentBox");
+			names.Text = "els  van dam";
+			Ui.AnswerMessage(DialogResult.Yes, DialogResult.OK);
+			Ui.Call(form, "transcribentBox_MouseLeave", names, EventArgs.Empty);
+			Assert.Equal("Els Van Dam", names.SelectedItem);
+			Assert.Equal("EVD", Ui.Get<string>(form, "transcribentCode"));
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void FolioOfASubShowsItsScanAndColouredTags()
+		{
+			using (Bitmap scan = new Bitmap(40, 60)) scan.Save(Ui.Folder + "scan.png");
+			StartForm form = Open(0);
+			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 1;
+			Ui.Get<ComboBox>(form, "subBox").SelectedIndex = 0;
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
+			Assert.Equal(40, Ui.Get<PictureBox>(form, "pictureBox").Image.Width);
+			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 0;
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
+			RichTextBox box = Box(form);
+			box.Select(box.Text.IndexOf("<Persoon>"), 1);
+			Assert.Equal(Color.Tomato.ToArgb(), box.SelectionColor.ToArgb());
+			box.Select(box.Text.IndexOf("Hendrick"), 1);
+			Assert.Equal(Color.Black.ToArgb(), box.SelectionColor.ToArgb());
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void ValidEditIsWrittenAndInvalidEditIsRefused()
+		{
+			StartForm form = Open(0);
+			RichTextBox box = Box(form);
+			box.Text = box.Text.Replace("Eerst", "Eerste");
+			Assert.Equal("Eerste", Folio(form).SelectSingleNode("Transcriptie/p[1]").InnerText.Trim());
+			Assert.Equal("AB", Folio(form).Attributes["Transcriptie"].Value);
+			Assert.NotNull(Folio(form).Attributes["Gewijzigd"]);
+			bool refused = false;
+			Ui.Answer(f => f.Text == "Error", f => { refused = true; f.DialogResult = DialogResult.OK; });
+			box.Text = box.Text.Replace("<Plaats>", "<Dorp>").Replace("</Plaats>", "</Dorp>");
+			Assert.True(refused);
+			Assert.Equal("Varsseveld", Folio(form).SelectSingleNode("Transcriptie/p[2]/Plaats").InnerText);
+			Assert.Contains("<Plaats>", box.Text);
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void FolioOfAnotherTranscriberOrACheckedOneIsReadOnly()
+		{
+			StartForm form = Open(1);
+			Assert.True(Box(form).ReadOnly);
+			Assert.Contains("door CD", Ui.Get<Label>(form, "transcriptieLabel").Text);
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
+			Assert.False(Box(form).ReadOnly);
+			form.appState.Controle = true;
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 2;
+			Assert.True(Box(form).ReadOnly);
+			Assert.Contains("Wijzigingen niet toegestaan", Ui.Get<Label>(form, "transcriptieLabel").Text);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void ControleModeChecksAFolioOfAnother()
+		{
+			StartForm form = Open(1);
+			form.appState.Controle = true;
+			CheckBox check = Ui.Get<CheckBox>(form, "checkBox");
+			check.Checked = true;
+			Ui.Call(form, "checkBox_Click", check, EventArgs.Empty);
+			Assert.Equal("AB", Folio(form).Attributes["Controle"].Value);
+			Assert.True(Box(form).ReadOnly);
+			check.Checked = false;
+			Ui.Call(form, "checkBox_Click", check, EventArgs.Empty);
+			Assert.Equal("", Folio(form).Attributes["Controle"].Value);
+			Assert.False(Box(form).ReadOnly);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void TagsAreInsertedFromInvoegenTheRightClickMenuAndByTypingALessThan()
+		{
+			StartForm form = Open(0);
+			RichTextBox box = Box(form);
+			// Invoegen wraps the selection in the tag
+			box.Select(box.Text.IndexOf("Eerst"), 5);
+			Ui.Get<MenuItem>(form, "insertItem").MenuItems[3].PerformClick();
+			Assert.Equal("Eerst", Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats").InnerText);
+			// typing "<" inside a paragraph offers its tags in the context menu
+			ContextMenu menu = Ui.Get<ContextMenu>(form, "contextMenu");
+			string offered = null;
+			Ui.AnswerMenu(form, menu, m => offered = m.MenuItems[0].Text);
+			box.Select(box.Text.IndexOf(" in "), 0);
+			Ui.Call(form, "transcriptieBox_KeyDown", box, new KeyEventArgs(Keys.Oemcomma | Keys.Shift));
+			box.SelectedText = "<";
+			Assert.Equal("Persoon (Persoon)", offered);
+			Assert.DoesNotContain("<<", box.Text);
+			// inside a tag the menu offers its attributes
+			box.Select(box.Text.IndexOf("<Plaats>") + 3, 0);
+			Ui.AnswerMenu(form, menu, m => m.MenuItems[0].PerformClick());
+			Ui.Call(form, "transcriptieBox_MouseDown", box, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+			Assert.Contains("<Plaats Norm=\"\">", box.Text);
+			Assert.NotNull(Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats/@Norm"));
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void MemoryKeepsTheSelectionAndInsertsIt()
+		{
+			StartForm form = Open(0);
+			RichTextBox box = Box(form);
+			box.Select(box.Text.IndexOf("Compareerde"), 11);
+			MenuItem memory = Ui.Get<MenuItem>(form, "memoryItem");
+			memory.MenuItems[1].PerformClick();
+			Assert.Equal("1: Compareerde", memory.MenuItems[1].Text);
+			box.Select(box.Text.IndexOf("Eerst") + 5, 0);
+			memory.MenuItems[11].PerformClick();
+			Assert.Contains("EerstCompareerde", box.Text);
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void PreviousNextScrollAndZoom()
+		{
+			using (Bitmap scan = new Bitmap(400, 4000)) scan.Save(Ui.Folder + "scan.png");
+			StartForm form = Open(1);
+			Click(form, "nextItem");
+			Assert.Equal("003", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
+			Click(form, "nextItem");
+			Assert.Equal("003", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
+			Click(form, "prevItem");
+			Click(form, "prevItem");
+			Assert.Equal("001", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
+			form.showImage("scan.png");
+			form.Refresh();
+			VScrollBar bar = Ui.Get<VScrollBar>(form, "vScrollBar");
+			Click(form, "downItem");
+			int down = bar.Value;
+			Assert.True(down > 0);
+			Click(form, "upItem");
+			Assert.True(bar.Value < down);
+			Ui.Call(form, "pictureBox_Click", form, EventArgs.Empty);
+			Assert.True(Ui.Get<PictureBox>(form, "zoomBox").Visible);
+			Ui.Call(form, "zoomBox_Click", form, EventArgs.Empty);
+			Assert.False(Ui.Get<PictureBox>(form, "zoomBox").Visible);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void SettingsAppliedInInstellingenAreShownAndSaved()
+		{
+			StartForm form = Open(0);
+			Ui.Answer<OptionForm>(f =>
+			{
+				Ui.Get<CheckBox>(f, "controlBox").Checked = true;
+				Ui.AnswerMessage(DialogResult.Yes);
+				Ui.Press(f, "applyButton");
+			});
+			Ui.Call(form, "runOptions");
+			Assert.True(Ui.Get<Label>(form, "controleLabel").Visible);
+			Assert.Contains("<Controle>true</Controle>", File.ReadAllText(Ui.Folder + "Xml/Transcribent.xml"));
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void ImportedXmlArchiveIsAddedAndSaved()
+		{
+			StartForm form = Open(0);
+			string file = Path.Combine(Ui.Folder, "import.xml");
+			File.WriteAllText(file, "<Archief><Naam>Nieuw</Naam><Omschrijving/><Inventaris><Nummer>9</Nummer><Datum/><Naam/><Omschrijving/>"
+				+ "<Folio Nummer=\"1\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Compareerde Hendrick</p></Transcriptie></Folio></Inventaris></Archief>");
+			Ui.AnswerFile(Ui.Get<OpenFileDialog>(form, "openFileDialog"), file);
+			Ui.Call(form, "importItem_Click", form, EventArgs.Empty);
+			Click(form, "saveItem");
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Ui.Folder + "Xml/Archieven.xml");
+			Assert.Equal("Hendrick", saved.SelectSingleNode("//Archief[Naam='Nieuw']//p/Persoon").InnerText);
+			Assert.Single(saved.SelectNodes("/Archieven/Transcribenten"));
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void AfsluitenAsksToSaveChanges()
+		{
+			StartForm form = Open(0);
+			RichTextBox box = Box(form);
+			box.Text = box.Text.Replace("Eerst", "Als eerste");
+			Ui.AnswerMessage(DialogResult.Cancel);
+			Click(form, "exitItem");
+			Assert.True(form.Visible);
+			Ui.AnswerMessage(DialogResult.Yes, DialogResult.OK);
+			Click(form, "exitItem");
+			Assert.Contains("Als eerste", File.ReadAllText(Ui.Folder + "Xml/Archieven.xml"));
+		}
+	}
+}
