@@ -159,6 +159,22 @@ namespace Transcribent.Tests
 		}
 
 		[Fact]
+		public void AutoCompletionSuggestsTheEarlierNameOfTheClosestContext()
+		{
+			StartForm form = Open(0);
+			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 1;
+			Ui.Get<ComboBox>(form, "subBox").SelectedIndex = 0;
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
+			RichTextBox box = Box(form);
+			box.Text = "<p>\n<Persoon>Henric Smit</Persoon> en <Persoon>Hen</Persoon>\n</p>";
+			box.Select(box.Text.LastIndexOf("Hen") + 3, 0);
+			Ui.Call(form, "transcriptieBox_KeyUp", box, new KeyEventArgs(Keys.N));
+			// "Hendrick Jansen" of another inventory is found first, but this folio's name is closer
+			Assert.Equal("ric Smit", box.SelectedText);
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
 		public void MemoryKeepsTheSelectionAndInsertsIt()
 		{
 			StartForm form = Open(0);
