@@ -646,7 +646,7 @@ namespace Transcribent
 			processInfo.ErrorDialog = true;
 			System.Diagnostics.Process proc = System.Diagnostics.Process.Start(processInfo);
 			proc.WaitForExit();
-			System.Diagnostics.Process.Start(@"index.html");
+			openPage(@"index.html");
 		}
 		private void aboutItem_Click(object sender, System.EventArgs e)
 		{
@@ -1315,7 +1315,21 @@ namespace Transcribent
 		#region websiteItem
 		private void websiteItem_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("http://www.norrania.nl/varsseveld");
+			openPage("http://www.norrania.nl/varsseveld");
+		}
+		/// <summary>
+		/// Geef een pagina of adres aan de browser; op Unix via xdg-open.
+		/// </summary>
+		private void openPage(string page)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				System.Diagnostics.Process.Start("xdg-open", "\""+page+"\"");
+			}
+			else
+			{
+				System.Diagnostics.Process.Start(page);
+			}
 		}
 
 		#endregion
@@ -1545,7 +1559,7 @@ namespace Transcribent
 		#endregion
 		private void manualItem_Click(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start("Html/Handleiding.html");
+			openPage("Html/Handleiding.html");
 		}
 		private void optionItem_Click(object sender, System.EventArgs e)
 		{
@@ -2987,7 +3001,7 @@ namespace Transcribent
 			XslTransform xslt = new XslTransform();
 			xslt.Load(path+"Xsl/"+name+".xslt");
 			xslt.Transform(path+"Xml/"+name+".xml", path+"Html/"+name+".html");
-			System.Diagnostics.Process.Start(path+"Html/"+name+".html");
+			openPage(path+"Html/"+name+".html");
 			normItem.Enabled = true;
 		}
 		#endregion
