@@ -67,6 +67,7 @@ namespace mshtml
 			text = Regex.Replace(text, @"\s+", " ");
 			text = Regex.Replace(text, @"<(br|/p|/div|/h\d|/li|/tr)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
 			text = Regex.Replace(text, "<[^>]*>", "");
+			text = Regex.Replace(text, @" *\r\n *", "\r\n");
 			return System.Net.WebUtility.HtmlDecode(text).Trim();
 		}
 	}
