@@ -34,21 +34,11 @@ namespace Transcribent.Tests
 			return form;
 		}
 
-		static RichTextBox Box(StartForm form)
-		{
-			return Ui.Get<RichTextBox>(form, "transcriptieBox");
-		}
-
-		static XmlNode Folio(StartForm form)
-		{
-			return Ui.Get<XmlNode>(form, "activeFolio");
-		}
-
 		[Fact]
 		public void CursorInATagGivesItsPathWithSiblingCounts()
 		{
 			StartForm form = OpenFolio();
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.SelectionStart = box.Text.IndexOf("Hendrick") + 2;
 			Assert.Equal("Transcriptie/p[2]/Persoon[1]", Ui.Get<string>(form, "activeXpath"));
 			Assert.Equal("Persoon", Ui.Get<string>(form, "activeTag"));
@@ -59,7 +49,7 @@ namespace Transcribent.Tests
 		public void ReplaceFormReplacesTheSelectedTextInTheFolio()
 		{
 			StartForm form = OpenFolio();
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Select(box.Text.IndexOf("Hendrick"), "Hendrick".Length);
 			Ui.Answer<ReplaceForm>(f =>
 			{
@@ -67,8 +57,8 @@ namespace Transcribent.Tests
 				Ui.Press(f, "okButton");
 			});
 			Ui.Call(form, "replaceItem_Click", form, EventArgs.Empty);
-			Assert.Equal("Hendrik Jansen", Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
-			Assert.Equal("AB", Folio(form).Attributes["Transcriptie"].Value);
+			Assert.Equal("Hendrik Jansen", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
+			Assert.Equal("AB", Ui.Folio(form).Attributes["Transcriptie"].Value);
 			Ui.Close(form, DialogResult.No);
 		}
 

@@ -17,16 +17,6 @@ namespace Transcribent.Tests
 			return StartFormTests.OpenFolio(folio);
 		}
 
-		static RichTextBox Box(StartForm form)
-		{
-			return Ui.Get<RichTextBox>(form, "transcriptieBox");
-		}
-
-		static XmlNode Folio(StartForm form)
-		{
-			return Ui.Get<XmlNode>(form, "activeFolio");
-		}
-
 		static void Click(StartForm form, string item)
 		{
 			Ui.Get<MenuItem>(form, item).PerformClick();
@@ -38,14 +28,10 @@ namespace Transcribent.Tests
 		{
 			StartForm form = Open(1);
 			Ui.Close(form);
-			Ui.Answer<StartupDialog>(d => Ui.Press(d, "okButton"));
-			form = new StartForm();
-			typeof(StartForm).GetField("path", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, Ui.Folder);
-			form.Show();
-			Application.DoEvents();
+			form = Ui.Show();
 			Assert.Equal("Anna Bakker", Ui.Get<ComboBox>(form, "transcribentBox").SelectedItem);
 			Assert.Equal("002", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
-			Assert.Contains("Door", Box(form).Text);
+			Assert.Contains("Door", Ui.Box(form).Text);
 			Ui.Close(form);
 		}
 
@@ -73,7 +59,7 @@ namespace Transcribent.Tests
 			Assert.Equal(40, Ui.Get<PictureBox>(form, "pictureBox").Image.Width);
 			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 0;
 			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Select(box.Text.IndexOf("<Persoon>"), 1);
 			Assert.Equal(Color.Tomato.ToArgb(), box.SelectionColor.ToArgb());
 			box.Select(box.Text.IndexOf("Hendrick"), 1);
@@ -85,16 +71,16 @@ namespace Transcribent.Tests
 		public void ValidEditIsWrittenAndInvalidEditIsRefused()
 		{
 			StartForm form = Open(0);
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Text = box.Text.Replace("Eerst", "Eerste");
-			Assert.Equal("Eerste", Folio(form).SelectSingleNode("Transcriptie/p[1]").InnerText.Trim());
-			Assert.Equal("AB", Folio(form).Attributes["Transcriptie"].Value);
-			Assert.NotNull(Folio(form).Attributes["Gewijzigd"]);
+			Assert.Equal("Eerste", Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]").InnerText.Trim());
+			Assert.Equal("AB", Ui.Folio(form).Attributes["Transcriptie"].Value);
+			Assert.NotNull(Ui.Folio(form).Attributes["Gewijzigd"]);
 			bool refused = false;
 			Ui.Answer(f => f.Text == "Error", f => { refused = true; f.DialogResult = DialogResult.OK; });
 			box.Text = box.Text.Replace("<Plaats>", "<Dorp>").Replace("</Plaats>", "</Dorp>");
 			Assert.True(refused);
-			Assert.Equal("Varsseveld", Folio(form).SelectSingleNode("Transcriptie/p[2]/Plaats").InnerText);
+			Assert.Equal("Varsseveld", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Plaats").InnerText);
 			Assert.Contains("<Plaats>", box.Text);
 			Ui.Close(form, DialogResult.No);
 		}
@@ -103,13 +89,13 @@ namespace Transcribent.Tests
 		public void FolioOfAnotherTranscriberOrACheckedOneIsReadOnly()
 		{
 			StartForm form = Open(1);
-			Assert.True(Box(form).ReadOnly);
+			Assert.True(Ui.Box(form).ReadOnly);
 			Assert.Contains("door CD", Ui.Get<Label>(form, "transcriptieLabel").Text);
 			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
-			Assert.False(Box(form).ReadOnly);
+			Assert.False(Ui.Box(form).ReadOnly);
 			form.appState.Controle = true;
 			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 2;
-			Assert.True(Box(form).ReadOnly);
+			Assert.True(Ui.Box(form).ReadOnly);
 			Assert.Contains("Wijzigingen niet toegestaan", Ui.Get<Label>(form, "transcriptieLabel").Text);
 			Ui.Close(form);
 		}
@@ -122,12 +108,12 @@ namespace Transcribent.Tests
 			CheckBox check = Ui.Get<CheckBox>(form, "checkBox");
 			check.Checked = true;
 			Ui.Call(form, "checkBox_Click", check, EventArgs.Empty);
-			Assert.Equal("AB", Folio(form).Attributes["Controle"].Value);
-			Assert.True(Box(form).ReadOnly);
+			Assert.Equal("AB", Ui.Folio(form).Attributes["Controle"].Value);
+			Assert.True(Ui.Box(form).ReadOnly);
 			check.Checked = false;
 			Ui.Call(form, "checkBox_Click", check, EventArgs.Empty);
-			Assert.Equal("", Folio(form).Attributes["Controle"].Value);
-			Assert.False(Box(form).ReadOnly);
+			Assert.Equal("", Ui.Folio(form).Attributes["Controle"].Value);
+			Assert.False(Ui.Box(form).ReadOnly);
 			Ui.Close(form);
 		}
 
@@ -135,11 +121,11 @@ namespace Transcribent.Tests
 		public void TagsAreInsertedFromInvoegenTheRightClickMenuAndByTypingALessThan()
 		{
 			StartForm form = Open(0);
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			// Invoegen wraps the selection in the tag
 			box.Select(box.Text.IndexOf("Eerst"), 5);
 			Ui.Get<MenuItem>(form, "insertItem").MenuItems[3].PerformClick();
-			Assert.Equal("Eerst", Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats").InnerText);
+			Assert.Equal("Eerst", Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats").InnerText);
 			// typing "<" inside a paragraph offers its tags in the context menu
 			ContextMenu menu = Ui.Get<ContextMenu>(form, "contextMenu");
 			string offered = null;
@@ -154,7 +140,7 @@ namespace Transcribent.Tests
 			Ui.AnswerMenu(form, menu, m => m.MenuItems[0].PerformClick());
 			Ui.Call(form, "transcriptieBox_MouseDown", box, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
 			Assert.Contains("<Plaats Norm=\"\">", box.Text);
-			Assert.NotNull(Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats/@Norm"));
+			Assert.NotNull(Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats/@Norm"));
 			Ui.Close(form, DialogResult.No);
 		}
 
@@ -165,7 +151,7 @@ namespace Transcribent.Tests
 			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 1;
 			Ui.Get<ComboBox>(form, "subBox").SelectedIndex = 0;
 			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Text = "<p>\n<Persoon>Henric Smit</Persoon> en <Persoon>Hen</Persoon>\n</p>";
 			box.Select(box.Text.LastIndexOf("Hen") + 3, 0);
 			Ui.Call(form, "transcriptieBox_KeyUp", box, new KeyEventArgs(Keys.N));
@@ -178,7 +164,7 @@ namespace Transcribent.Tests
 		public void MemoryKeepsTheSelectionAndInsertsIt()
 		{
 			StartForm form = Open(0);
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Select(box.Text.IndexOf("Compareerde"), 11);
 			MenuItem memory = Ui.Get<MenuItem>(form, "memoryItem");
 			memory.MenuItems[1].PerformClick();
@@ -253,7 +239,7 @@ namespace Transcribent.Tests
 		public void AfsluitenAsksToSaveChanges()
 		{
 			StartForm form = Open(0);
-			RichTextBox box = Box(form);
+			RichTextBox box = Ui.Box(form);
 			box.Text = box.Text.Replace("Eerst", "Als eerste");
 			Ui.AnswerMessage(DialogResult.Cancel);
 			Click(form, "exitItem");

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using System.Reflection;
 using System.Windows.Forms;
 using Transcribent;
@@ -21,6 +23,12 @@ namespace Transcribent.Tests
 		{
 			File.WriteAllText(Folder + "Xml/Archieven.xml", "<Archieven><Transcribenten>" + archives + "</Archieven>");
 			File.Delete(Folder + "Xml/Transcribent.xml");
+			return Show(answer);
+		}
+
+		/// <summary>Starts the main window on the files as they are, answering the start dialog.</summary>
+		public static StartForm Show(Action<StartupDialog> answer = null)
+		{
 			Directory.SetCurrentDirectory(Folder);
 			Answer<StartupDialog>(answer ?? (d => Press(d, "okButton")));
 			StartForm form = new StartForm();
@@ -42,16 +50,9 @@ namespace Transcribent.Tests
 		{
 			Answer(IsDialogOfMono, f =>
 			{
-				if (results.Length > 1) AnswerMessage(Rest(results));
+				if (results.Length > 1) AnswerMessage(results.Skip(1).ToArray());
 				f.DialogResult = results[0];
 			});
-		}
-
-		static DialogResult[] Rest(DialogResult[] results)
-		{
-			DialogResult[] rest = new DialogResult[results.Length - 1];
-			Array.Copy(results, 1, rest, 0, rest.Length);
-			return rest;
 		}
 
 		/// <summary>Answers the next open file dialog with the given file.</summary>
@@ -101,6 +102,16 @@ namespace Transcribent.Tests
 					act(menu);
 				}));
 			}).Start();
+		}
+
+		public static RichTextBox Box(StartForm form)
+		{
+			return Get<RichTextBox>(form, "transcriptieBox");
+		}
+
+		public static XmlNode Folio(StartForm form)
+		{
+			return Get<XmlNode>(form, "activeFolio");
 		}
 
 		public static void Press(Form form, string button)
