@@ -36,7 +36,7 @@ namespace Transcribent
 			foreach (XmlNode node in nodes)
 			{
 				string txt = SoundEx(node.InnerText);
-				string[] wrds = txt.Split(' ');
+				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 				//en voer de woorden in
 				foreach (string wrd in wrds)
 				{ 
@@ -121,7 +121,7 @@ namespace Transcribent
 			{
 				//zoek alle woorden
 				string txt = SoundEx(node.InnerText);
-				string[] wrds = txt.Split(' ');
+				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 				//en verwerk ze één voor één
 				foreach (string wrd in wrds)
 				{
@@ -211,7 +211,7 @@ namespace Transcribent
 			{
 				//...verzamel de woorden die onderdeel zijn van de ontologie...
 				string txt = SoundEx(node.InnerText);
-				string[] wrds = txt.Split(' ');
+				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 				string soundex="";
 				foreach (string wrd in wrds)
 				{ 

@@ -74,7 +74,7 @@ namespace Transcribent
             fontDialog.Color = Color.FromName(this.appState.myFontColor);
 			colorDialog.Color = Color.FromName(this.appState.myBackColor);
 			fontLabel.Text = "Font: " + this.appState.myFont + " " + this.appState.myFontSize.ToString("0.0") + "pt";
-			fontLabel.Font = fontDialog.Font;
+			fontLabel.Font = (Font) fontDialog.Font.Clone();
 			fontLabel.ForeColor = fontDialog.Color;
 			fontLabel.BackColor = colorDialog.Color;
             // A Threshold of 0.7 becomes position 7, and 0.75 is truncated to 7 as well, so the
@@ -216,6 +216,7 @@ namespace Transcribent
 			// 
 			// fontLabel
 			// 
+			this.fontLabel.AutoSize = true;
 			this.fontLabel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 			this.fontLabel.Location = new System.Drawing.Point(16, 16);
 			this.fontLabel.Name = "fontLabel";
@@ -441,7 +442,6 @@ namespace Transcribent
 			// 
 			// applyButton
 			// 
-			this.applyButton.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.applyButton.Location = new System.Drawing.Point(200, 280);
 			this.applyButton.Name = "applyButton";
 			this.applyButton.Size = new System.Drawing.Size(88, 24);
@@ -506,7 +506,7 @@ namespace Transcribent
 		{
             try
             {
-                // Apply sets saved before it calls Close, so only a close without applying reaches
+                // Apply sets saved before it closes the form, so only a close without applying reaches
                 // this prompt.
                 if (!saved){
                     DialogResult result = MessageBox.Show("Uw wijzigingen gaan verloren. Wilt u doorgaan?", "Afsluiten", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -547,10 +547,10 @@ namespace Transcribent
 				appState.thresholdPercentage = 10 * this.thresholdPercentageBar.Value;
 				appState.thresholdTotal = this.thresholdTotalBar.Value;
 				appState.showHtml = showHtmlBox.Checked;
-                // This must come before Close, because Close raises the Closing handler that
-                // checks this flag.
+                // This must come before the DialogResult, because setting it closes the form and
+                // raises the Closing handler that checks this flag.
                 saved = true;
-                Close();
+                DialogResult = DialogResult.OK;
             }
             catch
             {
@@ -577,7 +577,7 @@ namespace Transcribent
 				appState.myFontStyle = this.fontDialog.Font.Style;
 				appState.myFontColor = this.fontDialog.Color.Name;
 				fontLabel.Text = "Font: " + appState.myFont + " " + appState.myFontSize.ToString("0.0") + "pt";
-				fontLabel.Font =  this.fontDialog.Font;
+				fontLabel.Font =  (Font) this.fontDialog.Font.Clone();
 				fontLabel.ForeColor = this.fontDialog.Color;
 			}
 		}

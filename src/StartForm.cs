@@ -661,22 +661,7 @@ namespace Transcribent
 		private void exitItem_Click(object sender, System.EventArgs e)
 		{
 			SaveAppState();
-			if (changedTranscriptie) 
-			{
-				DialogResult r = MessageBox.Show("Wilt u de transcripties nog opslaan?","Opslaan", MessageBoxButtons.YesNoCancel,MessageBoxIcon.Question);
-				
-				switch (r)
-				{
-					case DialogResult.Yes:
-						saveItem_Click(sender,e);
-						break;
-					case DialogResult.No:
-						break;
-					case DialogResult.Cancel:
-						return;
-				}
-			}
-			Application.Exit();
+			Close();
 		}
 		private void saveItem_Click(object sender, System.EventArgs e)
 		{
@@ -1055,6 +1040,7 @@ namespace Transcribent
 				transcriptieBox.Clear();
 				showXml(folio.SelectSingleNode("Transcriptie"),0);
 				folio.SelectSingleNode("Transcriptie").InnerXml = transcriptieBox.Text;
+				updateTranscriptie();
 				initMode=false;
 				if (oldPos2>0 && oldPos2 <= transcriptieBox.Text.Length) {
 					transcriptieBox.SelectionStart=oldPos2;
@@ -1365,12 +1351,12 @@ namespace Transcribent
 						if (activeFolio.SelectSingleNode("@Gewijzigd")==null)
 						{
 							XmlAttribute gewijzigd = archieven.CreateAttribute("Gewijzigd");
-							gewijzigd.InnerText = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+							gewijzigd.InnerText = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 							activeFolio.Attributes.Append(gewijzigd);
 						}
 						else
 						{
-							activeFolio.SelectSingleNode("@Gewijzigd").InnerText = DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+							activeFolio.SelectSingleNode("@Gewijzigd").InnerText = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 						}
 						if (transCode.Equals(String.Empty))
 						{
@@ -1565,13 +1551,8 @@ namespace Transcribent
 		{
 			try
 			{
-				if (optionThread == null || !optionThread.IsAlive)
-				{
-					ThreadStart newThread = new ThreadStart(runOptions);
-					optionThread = new Thread(newThread);
-					optionThread.Priority = ThreadPriority.Normal;
-					optionThread.Start();
-				}
+				// on the main window's own thread: it changes the window's controls
+				runOptions();
 			}
 			catch(Exception ex)
 			{
@@ -1809,7 +1790,8 @@ namespace Transcribent
 				
 				if (transcriptieBox.SelectionLength ==0)
 				{
-					transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+					// Mono's RichTextBox fails on the colour of an empty selection
+					if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 					// key events for deletion tactiles:
 					string s=transcriptieBox.Text;
 					int pos=transcriptieBox.SelectionStart;
@@ -1942,7 +1924,7 @@ namespace Transcribent
 				TimeSpan diff = DateTime.Now-lastUpdate;
 				if (showZoomBox && image != null)
 				{
-					if (diff.Milliseconds > 250 || forced)
+					if (diff.TotalMilliseconds > 250 || forced)
 					{
 					zoomBox.BringToFront();
 					int dx = cutOff(px - zoomBox.Size.Width/2,5,pictureBox.Size.Width-zoomBox.Size.Width-5);
@@ -2304,7 +2286,10 @@ namespace Transcribent
 			MenuItem m = (MenuItem) sender;
 			int a = m.Text.IndexOf(":");
 			int pos = int.Parse(m.Text.Substring(0,a));
-			transcriptieBox.SelectedRtf=memory[pos];
+			if (memory[pos] != null)
+			{
+				transcriptieBox.SelectedRtf=memory[pos];
+			}
 		}
 		private void insertValidAttribute(object sender, System.EventArgs e)
 		{
@@ -2333,17 +2318,16 @@ namespace Transcribent
 	
 						while (transcriptieBox.SelectionLength>0 && transcriptieBox.SelectedText[transcriptieBox.SelectionLength-1].Equals(' '))
 						{
-							transcriptieBox.SelectionLength--;
+							transcriptieBox.Select(transcriptieBox.SelectionStart,transcriptieBox.SelectionLength-1);
 						}
 						while (transcriptieBox.SelectionLength>0 && transcriptieBox.SelectedText[0].Equals(' '))
 						{
-							transcriptieBox.SelectionStart++;
-							transcriptieBox.SelectionLength--;
+							transcriptieBox.Select(transcriptieBox.SelectionStart+1,transcriptieBox.SelectionLength-1);
 						}
 
 						int beginPosition = transcriptieBox.SelectionStart;
 						int endPosition = beginPosition+transcriptieBox.SelectionLength;
-						transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 						switch (type)
 						{
 							case 0:
@@ -2408,7 +2392,7 @@ namespace Transcribent
 						}
 						changeSelectionWithoutEvent=false;
 						transcriptieBox.SelectionLength=0;
-						transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 						oldPos2=beginPosition;
 						if (!transcriptieBox.Focused)
 						{
@@ -2770,9 +2754,9 @@ namespace Transcribent
 					}
 					break;
 				case XmlNodeType.Text :
-					if (node.SelectSingleNode("ancestor::Transcriptie")!=null)
+					if (node.ParentNode.LocalName == "p")
 					{
-						AnalyzeText(node);// works only for one-level trees
+						AnalyzeText(node);// text directly in a p; tags already there stay as they are
 					}
 					break;
 			}

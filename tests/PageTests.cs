@@ -43,16 +43,19 @@ namespace Transcribent.Tests
 		public void NormNamesAreGroupedWrittenAndOpened()
 		{
 			File.Delete(Opened);
-			StartForm form = Ui.Start(StartFormTests.Archive);
+			StartForm form = StartFormTests.OpenFolio();
+			// the editor keeps line breaks in a p
+			Ui.Box(form).Text = Ui.Box(form).Text.Replace("Eerst", "Eerst\ngetuige");
 			Ui.AnswerMessage(DialogResult.OK);
 			Ui.Call(form, "Normalize");
 			XmlDocument groups = new XmlDocument();
 			groups.Load(Ui.Folder + "Xml/Groups.xml");
 			Assert.Equal("1", groups.SelectSingleNode("//Group[@name='hendrick']/Word/@count").Value);
+			Assert.NotNull(groups.SelectSingleNode("//Group[@name='getuige']"));
 			Assert.Contains("hendrick (1)", File.ReadAllText(Ui.Folder + "Html/Groups.html"));
 			Assert.Equal(Ui.Folder + "Html/Groups.html", WaitForPage());
 			Assert.StartsWith("Gevonden ", Ui.Get<StatusBar>(form, "statusBar").Text);
-			Ui.Close(form);
+			Ui.Close(form, DialogResult.No);
 		}
 
 		[Fact]

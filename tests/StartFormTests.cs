@@ -85,14 +85,17 @@ namespace Transcribent.Tests
 			string file = Path.Combine(Ui.Folder, "import.txt");
 			File.WriteAllText(file, "Klaas");
 			Ui.AnswerFile(Ui.Get<OpenFileDialog>(form, "openFileDialog"), file);
+			string[] offered = null;
 			Ui.Answer<SuggestionForm>(f =>
 			{
+				offered = (string[]) Ui.Get<ListBox>(f, "elementBox").DataSource;
 				Ui.Get<ListBox>(f, "elementBox").SelectedItem = "Persoon";
 				Ui.Press(f, "okButton");
 			});
 			Ui.Call(form, "importItem_Click", form, EventArgs.Empty);
 			XmlDocument archieven = Ui.Get<XmlDocument>(form, "archieven");
 			Assert.Equal("Klaas", archieven.SelectSingleNode("//Archief[Naam='Archief " + file + "']//p/Persoon").InnerText);
+			Assert.DoesNotContain("_all", offered);
 			Ui.Close(form, DialogResult.No);
 		}
 	}

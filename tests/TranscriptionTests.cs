@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -75,13 +77,30 @@ namespace Transcribent.Tests
 			box.Text = box.Text.Replace("Eerst", "Eerste");
 			Assert.Equal("Eerste", Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]").InnerText.Trim());
 			Assert.Equal("AB", Ui.Folio(form).Attributes["Transcriptie"].Value);
-			Assert.NotNull(Ui.Folio(form).Attributes["Gewijzigd"]);
+			Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd HH:"), Ui.Folio(form).Attributes["Gewijzigd"].Value);
 			bool refused = false;
 			Ui.Answer(f => f.Text == "Error", f => { refused = true; f.DialogResult = DialogResult.OK; });
 			box.Text = box.Text.Replace("<Plaats>", "<Dorp>").Replace("</Plaats>", "</Dorp>");
 			Assert.True(refused);
 			Assert.Equal("Varsseveld", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Plaats").InnerText);
 			Assert.Contains("<Plaats>", box.Text);
+			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void TypingAtTheStartOfAParagraphKeepsEveryLetterInOneColour()
+		{
+			StartForm form = Open(0);
+			RichTextBox box = Ui.Box(form);
+			List<string> asked = new List<string>();
+			Timer answers = Ui.AnswerAll(DialogResult.OK, asked);
+			box.Select(3, 0);
+			Ui.Type(box, "Anno ");
+			answers.Stop();
+			Assert.Empty(asked);
+			Assert.StartsWith("Anno \nEerst", Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]").InnerText);
+			// not every second letter in the colour of the tags
+			Assert.Single(Enumerable.Range(3, 5).Select(i => { box.Select(i, 1); return box.SelectionColor; }).Distinct());
 			Ui.Close(form, DialogResult.No);
 		}
 
@@ -97,6 +116,14 @@ namespace Transcribent.Tests
 			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 2;
 			Assert.True(Ui.Box(form).ReadOnly);
 			Assert.Contains("Wijzigingen niet toegestaan", Ui.Get<Label>(form, "transcriptieLabel").Text);
+			// an empty folio opened after it takes its own codes, and viewing it changes nothing
+			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 1;
+			Ui.Get<ComboBox>(form, "subBox").SelectedIndex = 0;
+			Ui.Get<ComboBox>(form, "folioBox").SelectedIndex = 0;
+			Assert.False(Ui.Box(form).ReadOnly);
+			Assert.Equal("Transcriptie:", Ui.Get<Label>(form, "transcriptieLabel").Text);
+			Assert.Null(Ui.Folio(form).Attributes["Gewijzigd"]);
+			Assert.False(Ui.Get<bool>(form, "changedTranscriptie"));
 			Ui.Close(form);
 		}
 
@@ -122,10 +149,10 @@ namespace Transcribent.Tests
 		{
 			StartForm form = Open(0);
 			RichTextBox box = Ui.Box(form);
-			// Invoegen wraps the selection in the tag
-			box.Select(box.Text.IndexOf("Eerst"), 5);
+			// Invoegen wraps the double-clicked word, without its space, in the tag
+			Ui.DoubleClick(box, box.Text.IndexOf("Compareerde") + 3);
 			Ui.Get<MenuItem>(form, "insertItem").MenuItems[3].PerformClick();
-			Assert.Equal("Eerst", Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats").InnerText);
+			Assert.Contains("<Plaats>Compareerde</Plaats> <Persoon>", box.Text);
 			// typing "<" inside a paragraph offers its tags in the context menu
 			ContextMenu menu = Ui.Get<ContextMenu>(form, "contextMenu");
 			string offered = null;
@@ -140,7 +167,7 @@ namespace Transcribent.Tests
 			Ui.AnswerMenu(form, menu, m => m.MenuItems[0].PerformClick());
 			Ui.Call(form, "transcriptieBox_MouseDown", box, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
 			Assert.Contains("<Plaats Norm=\"\">", box.Text);
-			Assert.NotNull(Ui.Folio(form).SelectSingleNode("Transcriptie/p[1]/Plaats/@Norm"));
+			Assert.NotNull(Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Plaats[1]/@Norm"));
 			Ui.Close(form, DialogResult.No);
 		}
 
@@ -170,6 +197,8 @@ namespace Transcribent.Tests
 			memory.MenuItems[1].PerformClick();
 			Assert.Equal("1: Compareerde", memory.MenuItems[1].Text);
 			box.Select(box.Text.IndexOf("Eerst") + 5, 0);
+			memory.MenuItems[15].PerformClick();
+			Assert.Contains("Eerst\n", box.Text);
 			memory.MenuItems[11].PerformClick();
 			Assert.Contains("EerstCompareerde", box.Text);
 			Ui.Close(form, DialogResult.No);
@@ -196,7 +225,12 @@ namespace Transcribent.Tests
 			Click(form, "upItem");
 			Assert.True(bar.Value < down);
 			Ui.Call(form, "pictureBox_Click", form, EventArgs.Empty);
-			Assert.True(Ui.Get<PictureBox>(form, "zoomBox").Visible);
+			PictureBox zoom = Ui.Get<PictureBox>(form, "zoomBox");
+			Assert.True(zoom.Visible);
+			System.Drawing.Point before = zoom.Location;
+			form.GetType().GetField("lastUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, DateTime.Now.AddMilliseconds(-1100));
+			Ui.Call(form, "zoomBox_MouseMove", zoom, new MouseEventArgs(MouseButtons.None, 0, 60, 60, 0));
+			Assert.NotEqual(before, zoom.Location);
 			Ui.Call(form, "zoomBox_Click", form, EventArgs.Empty);
 			Assert.False(Ui.Get<PictureBox>(form, "zoomBox").Visible);
 			Ui.Close(form);
@@ -206,15 +240,57 @@ namespace Transcribent.Tests
 		public void SettingsAppliedInInstellingenAreShownAndSaved()
 		{
 			StartForm form = Open(0);
+			List<string> asked = new List<string>();
+			Timer answers = Ui.AnswerAll(DialogResult.Yes, asked);
 			Ui.Answer<OptionForm>(f =>
 			{
 				Ui.Get<CheckBox>(f, "controlBox").Checked = true;
-				Ui.AnswerMessage(DialogResult.Yes);
+				Ui.Get<CheckBox>(f, "showHtmlBox").Checked = true;
 				Ui.Press(f, "applyButton");
 			});
-			Ui.Call(form, "runOptions");
+			Click(form, "optionItem");
+			Assert.Empty(asked);
 			Assert.True(Ui.Get<Label>(form, "controleLabel").Visible);
 			Assert.Contains("<Controle>true</Controle>", File.ReadAllText(Ui.Folder + "Xml/Transcribent.xml"));
+			// the preview and the transcription side by side within the window
+			RichTextBox box = Ui.Box(form);
+			Assert.True(Ui.Get<Control>(form, "myWebBrowser").Right <= box.Left && box.Right <= form.ClientSize.Width);
+			// closing the dialog without applying still asks
+			Ui.Answer<OptionForm>(f => Ui.Press(f, "exitButton"));
+			Click(form, "optionItem");
+			answers.Stop();
+			Assert.Equal(new[] { "Uw wijzigingen gaan verloren. Wilt u doorgaan?" }, asked);
+			Ui.Close(form);
+		}
+
+		[Fact]
+		public void FontChosenInInstellingenIsShownOnItsLabelAndApplied()
+		{
+			StartForm form = Open(0);
+			Font shown = null;
+			Exception painting = null;
+			Ui.Answer<OptionForm>(f =>
+			{
+				Label label = Ui.Get<Label>(f, "fontLabel");
+				FontDialog dialog = Ui.Get<FontDialog>(f, "fontDialog");
+				Ui.Answer(d => d.Text == "Font", d =>
+				{
+					Ui.Get<ListBox>(dialog, "fontstyleListBox").SelectedIndex = 1;
+					ListBox sizes = Ui.Get<ListBox>(dialog, "fontsizeListBox");
+					sizes.SelectedIndex = sizes.FindStringExact("14");
+					// the label is painted while the dialog changes its font
+					try { label.DrawToBitmap(new Bitmap(label.Width, label.Height), label.ClientRectangle); }
+					catch (Exception e) { painting = e; }
+					Ui.Get<Button>(dialog, "okButton").PerformClick();
+				});
+				Ui.Press(f, "fontButton");
+				shown = label.Font;
+				Ui.Press(f, "applyButton");
+			});
+			Click(form, "optionItem");
+			Assert.Null(painting);
+			Assert.Equal("14 Bold", shown.Size + " " + shown.Style);
+			Assert.Equal("14 Bold", Ui.Box(form).Font.Size + " " + Ui.Box(form).Font.Style);
 			Ui.Close(form);
 		}
 
@@ -224,13 +300,15 @@ namespace Transcribent.Tests
 			StartForm form = Open(0);
 			string file = Path.Combine(Ui.Folder, "import.xml");
 			File.WriteAllText(file, "<Archief><Naam>Nieuw</Naam><Omschrijving/><Inventaris><Nummer>9</Nummer><Datum/><Naam/><Omschrijving/>"
-				+ "<Folio Nummer=\"1\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Compareerde Hendrick</p></Transcriptie></Folio></Inventaris></Archief>");
+				+ "<Folio Nummer=\"1\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Compareerde Hendrick <Persoon>Cor Varsseveld</Persoon></p></Transcriptie></Folio></Inventaris></Archief>");
 			Ui.AnswerFile(Ui.Get<OpenFileDialog>(form, "openFileDialog"), file);
 			Ui.Call(form, "importItem_Click", form, EventArgs.Empty);
 			Click(form, "saveItem");
 			XmlDocument saved = new XmlDocument();
 			saved.Load(Ui.Folder + "Xml/Archieven.xml");
 			Assert.Equal("Hendrick", saved.SelectSingleNode("//Archief[Naam='Nieuw']//p/Persoon").InnerText);
+			// the tags already there stay as they are
+			Assert.Equal("Cor Varsseveld", saved.SelectSingleNode("//Archief[Naam='Nieuw']//p/Persoon[2]").InnerXml);
 			Assert.Single(saved.SelectNodes("/Archieven/Transcribenten"));
 			Ui.Close(form);
 		}
@@ -244,8 +322,11 @@ namespace Transcribent.Tests
 			Ui.AnswerMessage(DialogResult.Cancel);
 			Click(form, "exitItem");
 			Assert.True(form.Visible);
-			Ui.AnswerMessage(DialogResult.Yes, DialogResult.OK);
+			List<string> asked = new List<string>();
+			Timer answers = Ui.AnswerAll(DialogResult.Yes, asked);
 			Click(form, "exitItem");
+			answers.Stop();
+			Assert.Equal(new[] { "Wilt u de transcripties nog opslaan?" }, asked);
 			Assert.Contains("Als eerste", File.ReadAllText(Ui.Folder + "Xml/Archieven.xml"));
 		}
 	}

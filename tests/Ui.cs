@@ -104,6 +104,56 @@ namespace Transcribent.Tests
 			}).Start();
 		}
 
+		/// <summary>Answers every message box with the given button until the timer is stopped, keeping their texts.</summary>
+		public static Timer AnswerAll(DialogResult result, System.Collections.Generic.List<string> asked)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+				{
+					if (IsDialogOfMono(f) && f.Visible)
+					{
+						asked.Add(Get<string>(f, "msgbox_text"));
+						f.DialogResult = result;
+						return;
+					}
+				}
+			};
+			timer.Start();
+			return timer;
+		}
+
+		/// <summary>Types the text into the control key by key, as the keyboard would.</summary>
+		public static void Type(Control control, string text)
+		{
+			foreach (char c in text)
+			{
+				Send(control, 0x0100, (int) (Keys) char.ToUpper(c), 0); // WM_KEYDOWN
+				Send(control, 0x0102, c, 0); // WM_CHAR
+				Send(control, 0x0101, (int) (Keys) char.ToUpper(c), 0); // WM_KEYUP
+			}
+		}
+
+		/// <summary>Double-clicks the box on the character at the index, as the mouse would.</summary>
+		public static void DoubleClick(RichTextBox box, int index)
+		{
+			System.Drawing.Point p = box.GetPositionFromCharIndex(index);
+			int at = (p.Y + 3) << 16 | (p.X + 1);
+			foreach (int message in new[] { 0x0201, 0x0202, 0x0203, 0x0202 }) // down, up, double, up
+			{
+				Send(box, message, message == 0x0202 ? 0 : 1, at);
+			}
+		}
+
+		static void Send(Control control, int message, int wParam, int lParam)
+		{
+			Message m = Message.Create(control.Handle, message, (IntPtr) wParam, (IntPtr) lParam);
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { m });
+			Application.DoEvents();
+		}
+
 		public static RichTextBox Box(StartForm form)
 		{
 			return Get<RichTextBox>(form, "transcriptieBox");
