@@ -79,7 +79,7 @@ namespace Transcribent
 		private bool ValidationError = false;
 		private bool initMode = false;
 		string ValidationErrors = "";
-		private Thread optionThread, xsltThread;
+		private Thread xsltThread;
 		private AxSHDocVw.AxWebBrowser myWebBrowser;
 		private System.Xml.XmlNode activeFolio;
 		private int[] selection = new int[]{-1,0};
@@ -95,6 +95,8 @@ namespace Transcribent
 		private System.Windows.Forms.MenuItem importItem;
 		private System.Windows.Forms.OpenFileDialog openFileDialog;
 		private bool changeSelectionWithoutEvent = false;
+		// Mono's RichTextBox fails on the colour of an empty selection
+		private static readonly bool colourEmptySelection = Environment.OSVersion.Platform != PlatformID.Unix;
 		string path = AppDomain.CurrentDomain.BaseDirectory;
 		private System.Windows.Forms.MenuItem checknormItem;
 		private Hashtable wordTable = new Hashtable();
@@ -660,7 +662,6 @@ namespace Transcribent
 
 		private void exitItem_Click(object sender, System.EventArgs e)
 		{
-			SaveAppState();
 			Close();
 		}
 		private void saveItem_Click(object sender, System.EventArgs e)
@@ -1790,8 +1791,7 @@ namespace Transcribent
 				
 				if (transcriptieBox.SelectionLength ==0)
 				{
-					// Mono's RichTextBox fails on the colour of an empty selection
-					if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+					if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 					// key events for deletion tactiles:
 					string s=transcriptieBox.Text;
 					int pos=transcriptieBox.SelectionStart;
@@ -2327,7 +2327,7 @@ namespace Transcribent
 
 						int beginPosition = transcriptieBox.SelectionStart;
 						int endPosition = beginPosition+transcriptieBox.SelectionLength;
-						if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 						switch (type)
 						{
 							case 0:
@@ -2392,7 +2392,7 @@ namespace Transcribent
 						}
 						changeSelectionWithoutEvent=false;
 						transcriptieBox.SelectionLength=0;
-						if (Environment.OSVersion.Platform != PlatformID.Unix) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
 						oldPos2=beginPosition;
 						if (!transcriptieBox.Focused)
 						{
@@ -2786,6 +2786,7 @@ namespace Transcribent
 					{
 						chosenTags = new string[elementTable.Count];
 						elementTable.Keys.CopyTo(chosenTags,0);
+						chosenTags = Array.FindAll(chosenTags, t => t != "_all");
 						sf = new SuggestionForm(buffer,chosenTags,node.ParentNode.LocalName,node.InnerText);
 						if (sf.ShowDialog()==DialogResult.OK)
 						{

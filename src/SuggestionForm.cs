@@ -37,8 +37,8 @@ namespace Transcribent
 			wordLabel.SelectionLength = word.Length;
 			wordLabel.SelectionColor = Color.Red;
 
-			//de elementen waarmee het woord gemarkeerd kan worden (niet _all, de teller van alle woorden)
-			elementBox.DataSource = Array.FindAll(elements, e => e != "_all");
+			//de elementen waarmee het woord gemarkeerd kan worden
+			elementBox.DataSource = elements;
 			elementBox.SelectedIndex = -1;
 			StartPosition=FormStartPosition.CenterParent;
 		}

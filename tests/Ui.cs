@@ -70,7 +70,7 @@ namespace Transcribent.Tests
 			return f.GetType().Assembly == typeof(Form).Assembly && f.DialogResult == DialogResult.None;
 		}
 
-		public static void Answer(Predicate<Form> which, Action<Form> act)
+		public static Timer Answer(Predicate<Form> which, Action<Form> act, bool every = false)
 		{
 			Timer timer = new Timer();
 			timer.Interval = 50;
@@ -80,13 +80,14 @@ namespace Transcribent.Tests
 				{
 					if (which(f) && f.Visible)
 					{
-						timer.Stop();
+						if (!every) timer.Stop();
 						act(f);
 						return;
 					}
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		/// <summary>Acts on the context menu while it is up, after closing it as a click outside would.
@@ -107,22 +108,7 @@ namespace Transcribent.Tests
 		/// <summary>Answers every message box with the given button until the timer is stopped, keeping their texts.</summary>
 		public static Timer AnswerAll(DialogResult result, System.Collections.Generic.List<string> asked)
 		{
-			Timer timer = new Timer();
-			timer.Interval = 50;
-			timer.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (IsDialogOfMono(f) && f.Visible)
-					{
-						asked.Add(Get<string>(f, "msgbox_text"));
-						f.DialogResult = result;
-						return;
-					}
-				}
-			};
-			timer.Start();
-			return timer;
+			return Answer(IsDialogOfMono, f => { asked.Add(Get<string>(f, "msgbox_text")); f.DialogResult = result; }, true);
 		}
 
 		/// <summary>Types the text into the control key by key, as the keyboard would.</summary>
