@@ -75,8 +75,14 @@ namespace Transcribent
 			XmlTextWriter wrt = new XmlTextWriter(filename,System.Text.Encoding.UTF8);
 			wrt.Formatting=System.Xml.Formatting.Indented;
 			//stuur de objecten er naartoe
-			ser.Serialize(wrt,groups);
-			wrt.Close();
+			try
+			{
+				ser.Serialize(wrt,groups);
+			}
+			finally
+			{
+				wrt.Close();
+			}
 		}
 
 		/// <summary>
@@ -90,9 +96,22 @@ namespace Transcribent
 			XmlTextReader rdr = new XmlTextReader(filename);
 			rdr.XmlResolver = null;
 			//en ontvang de spullen
-			groups = (WordGroups) ser.Deserialize(rdr);
+			try
+			{
+				groups = (WordGroups) ser.Deserialize(rdr);
+			}
+			finally
+			{
+				rdr.Close();
+			}
+			//de id's worden niet bewaard: nummer de groepen opnieuw, zoals WordGroups.Add, en geef hun woorden de groep-id
+			for (int i=0; i<groups.items.Count; i++)
+			{
+				WordGroup grp = (WordGroup) groups.items[i];
+				grp.id = "G"+(i+1).ToString("0000");
+				foreach (Word w in grp.words) w.grpid = grp.id;
+			}
 			words = groups.FindWords();
-			rdr.Close();
 		}
 
 		/// <summary>
@@ -191,6 +210,7 @@ namespace Transcribent
 								frm.suggestedGroup.AddWord(word); //toevoegen aan woordgroep
 						}
 					}
+					frm.Dispose();
 					words.Add(word); //en in lijst met woorden...
 				}
 			}

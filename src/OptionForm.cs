@@ -70,9 +70,9 @@ namespace Transcribent
 			// The font dialog starts from the current font, so the preview label can copy it
 			// straight away.
 			fontDialog.Font = new Font(this.appState.myFont,this.appState.myFontSize,this.appState.myFontStyle);
-            // Colours are stored as names and rebuilt here with Color.FromName.
-            fontDialog.Color = Color.FromName(this.appState.myFontColor);
-			colorDialog.Color = Color.FromName(this.appState.myBackColor);
+            // Colours are stored as HTML names (a colour name or #RRGGBB) and rebuilt here from them.
+            fontDialog.Color = ColorTranslator.FromHtml(this.appState.myFontColor);
+			colorDialog.Color = ColorTranslator.FromHtml(this.appState.myBackColor);
 			fontLabel.Text = "Font: " + this.appState.myFont + " " + this.appState.myFontSize.ToString("0.0") + "pt";
 			fontLabel.Font = (Font) fontDialog.Font.Clone();
 			fontLabel.ForeColor = fontDialog.Color;
@@ -575,7 +575,7 @@ namespace Transcribent
 				appState.myFont = this.fontDialog.Font.Name;
 				appState.myFontSize = this.fontDialog.Font.Size;
 				appState.myFontStyle = this.fontDialog.Font.Style;
-				appState.myFontColor = this.fontDialog.Color.Name;
+				appState.myFontColor = ColorTranslator.ToHtml(this.fontDialog.Color);
 				fontLabel.Text = "Font: " + appState.myFont + " " + appState.myFontSize.ToString("0.0") + "pt";
 				fontLabel.Font =  (Font) this.fontDialog.Font.Clone();
 				fontLabel.ForeColor = this.fontDialog.Color;
@@ -588,7 +588,7 @@ namespace Transcribent
 			{
 				// Like the font, the colour goes straight into appState; the button that opens
 				// this dialog is hidden in the designer.
-				appState.myBackColor = colorDialog.Color.Name;
+				appState.myBackColor = ColorTranslator.ToHtml(colorDialog.Color);
 				fontLabel.BackColor = this.colorDialog.Color;
 			}
 		}

@@ -685,7 +685,8 @@ namespace Transcribent
 		}
 		private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			SaveAppState();
+			// no state when the settings file was corrupt: it stays deleted
+			if (appState != null) SaveAppState();
 			if (changedTranscriptie)
 			{
 				DialogResult r = MessageBox.Show("Wilt u de transcripties nog opslaan?","Opslaan", MessageBoxButtons.YesNoCancel,MessageBoxIcon.Question);
@@ -991,11 +992,11 @@ namespace Transcribent
 			int seq = 0;
 			foreach (XmlNode child in n.ChildNodes)
 			{
-				string fullText = System.Text.RegularExpressions.Regex.Replace(child.InnerText, @"[\t\n\r\s]+", " ");
+				string fullText = System.Text.RegularExpressions.Regex.Replace(child.InnerText, @"[\t\n\r\s]+", " ").Replace("&","&amp;").Replace("<","&lt;").Replace(">","&gt;");
 				seq++;
 				if (child.Name.Substring(0,1).Equals("#"))
 				{
-					AddText(fullText,Color.FromName(appState.myFontColor),indent);
+					AddText(fullText,ColorTranslator.FromHtml(appState.myFontColor),indent);
 				}
 				else if (getNodeType(child.Name)==1)
 				{
@@ -1005,7 +1006,7 @@ namespace Transcribent
 						AddText(" Norm=\""+child.Attributes.GetNamedItem("Norm").Value+"\"",Color.FromName(appState.myAttColor),indent);					
 					}
 					AddText(">",Color.FromName(appState.myTagColor),indent);
-					AddText(fullText,Color.FromName(appState.myFontColor),indent);
+					AddText(fullText,ColorTranslator.FromHtml(appState.myFontColor),indent);
 					AddText("</"+child.Name+">",Color.FromName(appState.myTagColor),indent);
 				}
 				else if (getNodeType(child.Name)==0)
@@ -1150,22 +1151,22 @@ namespace Transcribent
 			if (archiefBox.SelectedItem != null)
 			{
 				string selectedArchief = (string) archiefBox.SelectedItem;
-				XmlNode archief = archieven.SelectSingleNode("/Archieven/Archief[Naam='"+selectedArchief+"']");
+				XmlNode archief = archieven.SelectSingleNode("/Archieven/Archief[Naam="+xpathLiteral(selectedArchief)+"]");
 
 				if (inventarisBox.SelectedItem != null)
 				{
 					string selectedInventaris = (string) inventarisBox.SelectedItem;
-					XmlNode inventaris = archief.SelectSingleNode("Inventaris[concat(Nummer,'. ',Naam,' (',Datum,')')='"+selectedInventaris+"']");
+					XmlNode inventaris = archief.SelectSingleNode("Inventaris[concat(Nummer,'. ',Naam,' (',Datum,')')="+xpathLiteral(selectedInventaris)+"]");
 
 					if (subBox.SelectedItem != null)
 					{
 						string selectedSub = (string) subBox.SelectedItem;
-						XmlNode sub = inventaris.SelectSingleNode("Sub[concat(Nummer,'. ',Naam,' (',Datum,')')='"+selectedSub+"']");
+						XmlNode sub = inventaris.SelectSingleNode("Sub[concat(Nummer,'. ',Naam,' (',Datum,')')="+xpathLiteral(selectedSub)+"]");
 
 						if (folioBox.SelectedItem != null)
 						{
 							string selectedFolio = (string) folioBox.SelectedItem;
-							XmlNode folio = sub.SelectSingleNode("Folio[@Nummer='"+selectedFolio+"']");
+							XmlNode folio = sub.SelectSingleNode("Folio[@Nummer="+xpathLiteral(selectedFolio)+"]");
 							return folio;
 						}
 						else
@@ -1178,7 +1179,7 @@ namespace Transcribent
 						if (folioBox.SelectedItem != null)
 						{
 							string selectedFolio = (string) folioBox.SelectedItem;
-							XmlNode folio = inventaris.SelectSingleNode("Folio[@Nummer='"+selectedFolio+"']");
+							XmlNode folio = inventaris.SelectSingleNode("Folio[@Nummer="+xpathLiteral(selectedFolio)+"]");
 							return folio;
 						}
 						else
@@ -1196,6 +1197,11 @@ namespace Transcribent
 			{
 				return null;
 			}
+		}
+		private static string xpathLiteral(string text)
+		{
+			// an XPath string can't hold its own quote, so the parts around each apostrophe are joined
+			return "concat('"+text.Replace("'","',\"'\",'")+"','')";
 		}
 		#endregion
 		#region checkBox
@@ -1415,9 +1421,12 @@ namespace Transcribent
 		#endregion
 		public void showImage(string file)
 		{
+			Image old = image;
 			image = Bitmap.FromFile(file);
 			vScrollBar.Value=0;
 			pictureBox.Image = image;
+			zoomBox.Image = image;
+			if (old != null) old.Dispose();
 		}
 		#region portrait
 		private void pictureBox_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
@@ -1520,7 +1529,7 @@ namespace Transcribent
 			try 
 			{
 				// add database XSD schema
-				schemaCollection.Add(null, new XmlTextReader(path+"Xsd/Archieven.xsd") );
+				using (XmlTextReader schemaReader = new XmlTextReader(path+"Xsd/Archieven.xsd")) schemaCollection.Add(null, schemaReader);
 				validator.Schemas.Add( schemaCollection );
 				validator.ValidationType = ValidationType.Schema;
 				validator.ValidationEventHandler += eventHandler;
@@ -1576,7 +1585,7 @@ namespace Transcribent
 		{
 			// serializes the state into xml
 			XmlSerializer writer = new XmlSerializer(typeof(AppState));
-           XmlTextWriter textWriter = new XmlTextWriter(path+"Xml/Transcribent.xml", System.Text.Encoding.ASCII);
+           XmlTextWriter textWriter = new XmlTextWriter(path+"Xml/Transcribent.xml", System.Text.Encoding.UTF8);
            textWriter.Formatting = Formatting.None;
            writer.Serialize(textWriter, appState); 
 		   textWriter.Close();
@@ -1588,8 +1597,14 @@ namespace Transcribent
 			{
 				XmlSerializer writer = new XmlSerializer(typeof(AppState));
 				XmlTextReader textReader = new XmlTextReader(path+"Xml/Transcribent.xml");
-				appState = (AppState) writer.Deserialize(textReader);
-				textReader.Close();
+				try
+				{
+					appState = (AppState) writer.Deserialize(textReader);
+				}
+				finally
+				{
+					textReader.Close();
+				}
 			}
 			else
 			{
@@ -1601,7 +1616,7 @@ namespace Transcribent
 		{
 			controleLabel.Visible = appState.Controle;
 			checkBox.Visible = appState.Controle;
-			BackColor = Color.FromName(appState.myBackColor);
+			BackColor = ColorTranslator.FromHtml(appState.myBackColor);
 			transcriptieBox.Font = new Font(appState.myFont, appState.myFontSize, appState.myFontStyle);
 			folioBox_SelectedIndexChanged(folioBox,null);
 			zoomBox.Size = new Size(appState.zoomSize*pictureBox.Width/pictureBox.Height,appState.zoomSize);
@@ -1791,7 +1806,7 @@ namespace Transcribent
 				
 				if (transcriptieBox.SelectionLength ==0)
 				{
-					if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+					if (colourEmptySelection) transcriptieBox.SelectionColor = ColorTranslator.FromHtml(appState.myFontColor);
 					// key events for deletion tactiles:
 					string s=transcriptieBox.Text;
 					int pos=transcriptieBox.SelectionStart;
@@ -1901,8 +1916,8 @@ namespace Transcribent
 					int x = cutOff(px*image.Width/pictureBox.Width-zoomBox.Width/f/2,0,image.Width-zoomBox.Width/f);
 					int y = cutOff(py*image.Width/pictureBox.Width+yup-zoomBox.Height/f/2,0,image.Height-zoomBox.Height/f);
 					e.Graphics.DrawImage(image,new Rectangle(0,0,zoomBox.Width,zoomBox.Height),new Rectangle(x,y,zoomBox.Width/f,zoomBox.Height/f),GraphicsUnit.Pixel);
-					e.Graphics.DrawRectangle(new Pen(Color.Wheat,4),0,0,zoomBox.Width-3,zoomBox.Height-3);
-					e.Graphics.DrawRectangle(new Pen(Color.Black,1),3,3,zoomBox.Width-8,zoomBox.Height-8);
+					using (Pen pen = new Pen(Color.Wheat,4)) e.Graphics.DrawRectangle(pen,0,0,zoomBox.Width-3,zoomBox.Height-3);
+					using (Pen pen = new Pen(Color.Black,1)) e.Graphics.DrawRectangle(pen,3,3,zoomBox.Width-8,zoomBox.Height-8);
 				}
 			}
 			catch (Exception ex)
@@ -2327,7 +2342,7 @@ namespace Transcribent
 
 						int beginPosition = transcriptieBox.SelectionStart;
 						int endPosition = beginPosition+transcriptieBox.SelectionLength;
-						if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (colourEmptySelection) transcriptieBox.SelectionColor = ColorTranslator.FromHtml(appState.myFontColor);
 						switch (type)
 						{
 							case 0:
@@ -2392,7 +2407,7 @@ namespace Transcribent
 						}
 						changeSelectionWithoutEvent=false;
 						transcriptieBox.SelectionLength=0;
-						if (colourEmptySelection) transcriptieBox.SelectionColor = Color.FromName(appState.myFontColor);
+						if (colourEmptySelection) transcriptieBox.SelectionColor = ColorTranslator.FromHtml(appState.myFontColor);
 						oldPos2=beginPosition;
 						if (!transcriptieBox.Focused)
 						{
@@ -2652,8 +2667,9 @@ namespace Transcribent
 			int l1=s1.Length-1;
 			int l2=s2.Length-1;
 			int t=0;
-			while (l1-t >= 0 && l2-t >=0 && s1[l1-t]==s2[l2-t]) {t=t+charBonus;}
-			if (t>0 && t==l1+1 && t==l2+1) {t=t+2*charBonus;}
+			while (l1-t >= 0 && l2-t >=0 && s1[l1-t]==s2[l2-t]) {t++;}
+			if (t>0 && t==l1+1 && t==l2+1) {t=t+2;}
+			t=t*charBonus;
 			
 			XmlNodeList c1 = n1.SelectNodes("*");
 			XmlNodeList c2 = n2.SelectNodes("preceding-sibling::*");
@@ -2691,6 +2707,7 @@ namespace Transcribent
 					// Read the file as one string.
 					System.IO.StreamReader myFile = System.IO.File.OpenText(file); 
 					String line = myFile.ReadToEnd();
+					myFile.Close();
 					// build intermezzo xml fragment in xml
 					
 					string intermezzo = "<Archieven><Transcribenten/>"+line+"</Archieven>";
@@ -2977,17 +2994,19 @@ namespace Transcribent
 		private void Normalize()
 		{
 			string name = "Groups";
-			normItem.Enabled = false;
+			// the controls and the archives belong to the main window's thread: the work runs on a copy
+			XmlDocument copy = null;
+			Invoke(new MethodInvoker(delegate { normItem.Enabled = false; copy = (XmlDocument) archieven.Clone(); }));
 			MessageBox.Show("Ik start nu een achtergrondproces voor het vinden van normnamen.\nU kunt ondertussen gewoon doorwerken.\nDit kan meer dan 10 minuten duren.\nSluit echter het programma niet af voordat u de resultaten van de groepering ziet in een browser.","Normnamen vinden",MessageBoxButtons.OK,MessageBoxIcon.Information);
 			Ontology ontology = new Ontology();
-			ontology.CreateFrom(archieven, appState.Threshold);
+			ontology.CreateFrom(copy, appState.Threshold);
 			ontology.Save(path+"Xml/"+name+".xml");
-			statusBar.Text = ontology.Summary();
+			Invoke(new MethodInvoker(delegate { statusBar.Text = ontology.Summary(); }));
 			XslTransform xslt = new XslTransform();
 			xslt.Load(path+"Xsl/"+name+".xslt");
 			xslt.Transform(path+"Xml/"+name+".xml", path+"Html/"+name+".html");
 			openPage(path+"Html/"+name+".html");
-			normItem.Enabled = true;
+			Invoke(new MethodInvoker(delegate { normItem.Enabled = true; }));
 		}
 		#endregion
 		#region checknormItem
@@ -3007,12 +3026,14 @@ namespace Transcribent
 		}
 		private void AddNorm()
 		{
-			statusBar.Text = "Bezig met toevoegen normaalvormen...";
-			checknormItem.Enabled = false;
-			o.Parse(archieven, appState.Threshold);
+			// as in Normalize: the controls on the main window's thread, the work on a copy of the archives
+			XmlDocument copy = null;
+			Invoke(new MethodInvoker(delegate { statusBar.Text = "Bezig met toevoegen normaalvormen..."; }));
+			Invoke(new MethodInvoker(delegate { checknormItem.Enabled = false; copy = (XmlDocument) archieven.Clone(); }));
+			o.Parse(copy, appState.Threshold);
 			o.Save(path+"Xml/GroupsChecked_new.xml");
-			statusBar.Text = "Gereed met toevoegen normaalvormen...";
-			checknormItem.Enabled = true;
+			Invoke(new MethodInvoker(delegate { statusBar.Text = "Gereed met toevoegen normaalvormen..."; }));
+			Invoke(new MethodInvoker(delegate { checknormItem.Enabled = true; }));
 		}
 		public void ShowStatus(string text)
 		{
@@ -3054,7 +3075,7 @@ namespace Transcribent
 			{
 				toString=rf.toString;
 				fromString=rf.fromString;
-				transcriptieBox.Text= System.Text.RegularExpressions.Regex.Replace(transcriptieBox.Text,rf.fromString,rf.toString,RegexOptions.IgnoreCase);
+				transcriptieBox.Text= System.Text.RegularExpressions.Regex.Replace(transcriptieBox.Text,Regex.Escape(rf.fromString),rf.toString.Replace("$","$$"),RegexOptions.IgnoreCase);
 				showText(activeFolio);
 			}
 

@@ -55,7 +55,7 @@ namespace Transcribent
 			//kort hooggefrequent wordt nooit gegroepeerd
 			if (wordacode.Length<3 || wordbcode.Length<3)
 			{
-				if (!name.Equals(this.name)) return 1;
+				return name.Equals(this.name) ? 0 : 1;
 			}
 			//het eerste teken moet dezelfde categorie hebben
 			if (!wordacode[0].Equals(wordbcode[0])) return 1; 

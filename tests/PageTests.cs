@@ -46,8 +46,14 @@ namespace Transcribent.Tests
 			StartForm form = StartFormTests.OpenFolio();
 			// the editor keeps line breaks in a p
 			Ui.Box(form).Text = Ui.Box(form).Text.Replace("Eerst", "Eerst\ngetuige");
+			// Genereer normnamen works in the background; the status bar is still set on the window's thread
+			int windowThread = Thread.CurrentThread.ManagedThreadId, statusThread = 0;
+			Ui.Get<StatusBar>(form, "statusBar").TextChanged += delegate { statusThread = Thread.CurrentThread.ManagedThreadId; };
 			Ui.AnswerMessage(DialogResult.OK);
-			Ui.Call(form, "Normalize");
+			MenuItem normItem = Ui.Get<MenuItem>(form, "normItem");
+			normItem.PerformClick();
+			for (int i = 0; i < 200 && (statusThread == 0 || !normItem.Enabled); i++) { Thread.Sleep(50); Application.DoEvents(); }
+			Assert.Equal(windowThread, statusThread);
 			XmlDocument groups = new XmlDocument();
 			groups.Load(Ui.Folder + "Xml/Groups.xml");
 			Assert.Equal("1", groups.SelectSingleNode("//Group[@name='hendrick']/Word/@count").Value);
@@ -56,6 +62,18 @@ namespace Transcribent.Tests
 			Assert.Equal(Ui.Folder + "Html/Groups.html", WaitForPage());
 			Assert.StartsWith("Gevonden ", Ui.Get<StatusBar>(form, "statusBar").Text);
 			Ui.Close(form, DialogResult.No);
+		}
+
+		[Fact]
+		public void CheckedNormNamesAreFoundAgainAfterLoading()
+		{
+			File.WriteAllText(Ui.Folder + "checked.xml", "<WordGroups><Group name=\"jansen\"><Word name=\"jansen\" count=\"1\"/><Word name=\"janssen\" count=\"1\"/></Group></WordGroups>");
+			Ontology ontology = new Ontology();
+			ontology.Load(Ui.Folder + "checked.xml");
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Folio><Transcriptie><p><Persoon>Hendrick Janssen</Persoon></p></Transcriptie></Folio>");
+			ontology.Normalize(doc);
+			Assert.Equal("jansen", doc.SelectSingleNode("//Persoon/@Norm").Value);
 		}
 
 		[Fact]

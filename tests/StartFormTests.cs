@@ -9,11 +9,11 @@ namespace Transcribent.Tests
 	public class StartFormTests
 	{
 		internal const string Archive = "<Transcribent Code=\"AB\">Anna Bakker</Transcribent><Transcribent Code=\"CD\">Cor Dekker</Transcribent></Transcribenten>"
-			+ "<Archief><Naam>Oud archief</Naam><Omschrijving/><Inventaris><Nummer>1</Nummer><Datum>1650</Datum><Naam>Protocol</Naam><Omschrijving/>"
-			+ "<Folio Nummer=\"001\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Eerst</p><p>Compareerde <Persoon>Hendrick Jansen</Persoon> in <Plaats>Varsseveld</Plaats></p></Transcriptie></Folio>"
+			+ "<Archief><Naam>Oud archief Zoëlen</Naam><Omschrijving/><Inventaris><Nummer>1</Nummer><Datum>1650</Datum><Naam>Protocol</Naam><Omschrijving/>"
+			+ "<Folio Nummer=\"001\" Transcriptie=\"\" Controle=\"\"><Transcriptie><p>Eerst</p><p>Compareerde <Persoon>Hendrick Jansen</Persoon> in <Plaats>Varsseveld</Plaats> &amp; Gendringen</p></Transcriptie></Folio>"
 			+ "<Folio Nummer=\"002\" Transcriptie=\"CD\" Controle=\"\"><Transcriptie><p>Door <Persoon>Cor</Persoon></p></Transcriptie></Folio>"
 			+ "<Folio Nummer=\"003\" Transcriptie=\"CD\" Controle=\"AB\"><Transcriptie><p>Klaar</p></Transcriptie></Folio>"
-			+ "</Inventaris><Inventaris><Nummer>2</Nummer><Datum>1700</Datum><Naam>Schepenen</Naam><Omschrijving/>"
+			+ "</Inventaris><Inventaris><Nummer>2</Nummer><Datum>1700</Datum><Naam>Schepenen 's-Heerenberg</Naam><Omschrijving/>"
 			+ "<Sub><Nummer>1</Nummer><Naam>Akten</Naam><Datum>1701</Datum><Folio Nummer=\"1r\" Transcriptie=\"\" Controle=\"\"><Locatie>scan.png</Locatie><Transcriptie/></Folio></Sub>"
 			+ "</Inventaris></Archief>";
 
@@ -53,12 +53,21 @@ namespace Transcribent.Tests
 			box.Select(box.Text.IndexOf("Hendrick"), "Hendrick".Length);
 			Ui.Answer<ReplaceForm>(f =>
 			{
-				Ui.Get<TextBox>(f, "toBox").Text = "Hendrik";
+				Ui.Get<TextBox>(f, "toBox").Text = "Hendrik (?)";
 				Ui.Press(f, "okButton");
 			});
 			Ui.Call(form, "replaceItem_Click", form, EventArgs.Empty);
-			Assert.Equal("Hendrik Jansen", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
+			Assert.Equal("Hendrik (?) Jansen", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
 			Assert.Equal("AB", Ui.Folio(form).Attributes["Transcriptie"].Value);
+			// the marker of an illegible part is replaced as it stands, not read as a pattern
+			box.Select(box.Text.IndexOf("(?)"), 3);
+			Ui.Answer<ReplaceForm>(f =>
+			{
+				Ui.Get<TextBox>(f, "toBox").Text = "(Jan)";
+				Ui.Press(f, "okButton");
+			});
+			Ui.Call(form, "replaceItem_Click", form, EventArgs.Empty);
+			Assert.Equal("Hendrik (Jan) Jansen", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]/Persoon").InnerText);
 			Ui.Close(form, DialogResult.No);
 		}
 

@@ -32,6 +32,7 @@ namespace Transcribent.Tests
 			Ui.Close(form);
 			form = Ui.Show();
 			Assert.Equal("Anna Bakker", Ui.Get<ComboBox>(form, "transcribentBox").SelectedItem);
+			Assert.Equal("Oud archief Zoëlen", Ui.Get<ComboBox>(form, "archiefBox").SelectedItem);
 			Assert.Equal("002", Ui.Get<ComboBox>(form, "folioBox").SelectedItem);
 			Assert.Contains("Door", Ui.Box(form).Text);
 			Ui.Close(form);
@@ -54,6 +55,8 @@ namespace Transcribent.Tests
 		public void FolioOfASubShowsItsScanAndColouredTags()
 		{
 			using (Bitmap scan = new Bitmap(40, 60)) scan.Save(Ui.Folder + "scan.png");
+			List<string> asked = new List<string>();
+			Timer answers = Ui.AnswerAll(DialogResult.OK, asked);
 			StartForm form = Open(0);
 			Ui.Get<ComboBox>(form, "inventarisBox").SelectedIndex = 1;
 			Ui.Get<ComboBox>(form, "subBox").SelectedIndex = 0;
@@ -66,6 +69,11 @@ namespace Transcribent.Tests
 			Assert.Equal(Color.Tomato.ToArgb(), box.SelectionColor.ToArgb());
 			box.Select(box.Text.IndexOf("Hendrick"), 1);
 			Assert.Equal(Color.Black.ToArgb(), box.SelectionColor.ToArgb());
+			// text that XML escapes is shown escaped, and opening the folio keeps it
+			Assert.Contains("</Plaats> &amp; Gendringen", box.Text);
+			Assert.Contains("</Plaats> &amp; Gendringen", Ui.Folio(form).SelectSingleNode("Transcriptie/p[2]").InnerXml);
+			answers.Stop();
+			Assert.Empty(asked);
 			Ui.Close(form);
 		}
 
@@ -184,6 +192,11 @@ namespace Transcribent.Tests
 			Ui.Call(form, "transcriptieBox_KeyUp", box, new KeyEventArgs(Keys.N));
 			// "Hendrick Jansen" of another inventory is found first, but this folio's name is closer
 			Assert.Equal("ric Smit", box.SelectedText);
+			// every preceding character that is the same counts: "Bart Hen" shares six with "Gert Hen", "Geus Hen" four
+			box.Text = "<p>\n<Persoon>Bart Henriks</Persoon> en <Persoon>Geus Hendrik</Persoon> en <Persoon>Gert Hen</Persoon>\n</p>";
+			box.Select(box.Text.LastIndexOf("Hen") + 3, 0);
+			Ui.Call(form, "transcriptieBox_KeyUp", box, new KeyEventArgs(Keys.N));
+			Assert.Equal("riks", box.SelectedText);
 			Ui.Close(form, DialogResult.No);
 		}
 
@@ -229,7 +242,7 @@ namespace Transcribent.Tests
 			Assert.True(zoom.Visible);
 			System.Drawing.Point before = zoom.Location;
 			form.GetType().GetField("lastUpdate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, DateTime.Now.AddMilliseconds(-1100));
-			Ui.Call(form, "zoomBox_MouseMove", zoom, new MouseEventArgs(MouseButtons.None, 0, 60, 60, 0));
+			Ui.Call(form, "zoomBox_MouseMove", zoom, new MouseEventArgs(MouseButtons.None, 0, zoom.Width, zoom.Height, 0));
 			Assert.NotEqual(before, zoom.Location);
 			Ui.Call(form, "zoomBox_Click", form, EventArgs.Empty);
 			Assert.False(Ui.Get<PictureBox>(form, "zoomBox").Visible);
@@ -278,6 +291,7 @@ namespace Transcribent.Tests
 					Ui.Get<ListBox>(dialog, "fontstyleListBox").SelectedIndex = 1;
 					ListBox sizes = Ui.Get<ListBox>(dialog, "fontsizeListBox");
 					sizes.SelectedIndex = sizes.FindStringExact("14");
+					dialog.Color = Color.FromArgb(10, 20, 30);
 					// the label is painted while the dialog changes its font
 					try { label.DrawToBitmap(new Bitmap(label.Width, label.Height), label.ClientRectangle); }
 					catch (Exception e) { painting = e; }
@@ -291,6 +305,9 @@ namespace Transcribent.Tests
 			Assert.Null(painting);
 			Assert.Equal("14 Bold", shown.Size + " " + shown.Style);
 			Assert.Equal("14 Bold", Ui.Box(form).Font.Size + " " + Ui.Box(form).Font.Style);
+			// a colour that has no name is kept too
+			Ui.Box(form).Select(Ui.Box(form).Text.IndexOf("Eerst"), 1);
+			Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), Ui.Box(form).SelectionColor.ToArgb());
 			Ui.Close(form);
 		}
 
