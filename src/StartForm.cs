@@ -3028,12 +3028,10 @@ namespace Transcribent
 		{
 			// as in Normalize: the controls on the main window's thread, the work on a copy of the archives
 			XmlDocument copy = null;
-			Invoke(new MethodInvoker(delegate { statusBar.Text = "Bezig met toevoegen normaalvormen..."; }));
-			Invoke(new MethodInvoker(delegate { checknormItem.Enabled = false; copy = (XmlDocument) archieven.Clone(); }));
+			Invoke(new MethodInvoker(delegate { statusBar.Text = "Bezig met toevoegen normaalvormen..."; checknormItem.Enabled = false; copy = (XmlDocument) archieven.Clone(); }));
 			o.Parse(copy, appState.Threshold);
 			o.Save(path+"Xml/GroupsChecked_new.xml");
-			Invoke(new MethodInvoker(delegate { statusBar.Text = "Gereed met toevoegen normaalvormen..."; }));
-			Invoke(new MethodInvoker(delegate { checknormItem.Enabled = true; }));
+			Invoke(new MethodInvoker(delegate { statusBar.Text = "Gereed met toevoegen normaalvormen..."; checknormItem.Enabled = true; }));
 		}
 		public void ShowStatus(string text)
 		{
