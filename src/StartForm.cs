@@ -603,8 +603,8 @@ namespace Transcribent
 			this.Name = "StartForm";
 			this.Text = "Transcriptie tool voor archieven";
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-			this.Resize += new System.EventHandler(this.Form1_Resize);
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Closing);
+			this.Resize += new System.EventHandler(this.StartForm_Resize);
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.StartForm_Closing);
 			this.Load += new System.EventHandler(this.StartForm_Load);
 			this.groupBox1.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)(this.myWebBrowser)).EndInit();
@@ -683,7 +683,7 @@ namespace Transcribent
 				handleError(ex,"saveItem_Click");
 			}
 		}
-		private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void StartForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// no state when the settings file was corrupt: it stays deleted
 			if (appState != null) SaveAppState();
@@ -1097,7 +1097,7 @@ namespace Transcribent
 
 		#endregion
 		#region resize
-		private void Form1_Resize(object sender, System.EventArgs e)
+		private void StartForm_Resize(object sender, System.EventArgs e)
 		{
 			try
 			{
@@ -1140,7 +1140,7 @@ namespace Transcribent
 			}
 			catch(Exception ex)
 			{
-				handleError(ex,"Form1_Resize");
+				handleError(ex,"StartForm_Resize");
 			}
 		}
 
@@ -1620,7 +1620,7 @@ namespace Transcribent
 			transcriptieBox.Font = new Font(appState.myFont, appState.myFontSize, appState.myFontStyle);
 			folioBox_SelectedIndexChanged(folioBox,null);
 			zoomBox.Size = new Size(appState.zoomSize*pictureBox.Width/pictureBox.Height,appState.zoomSize);
-			Form1_Resize(this,null);
+			StartForm_Resize(this,null);
 			if (!appState.showHtml)
 			{
 				showStandardHtml();
