@@ -1810,7 +1810,7 @@ namespace Transcribent
 					// key events for deletion tactiles:
 					string s=transcriptieBox.Text;
 					int pos=transcriptieBox.SelectionStart;
-					if (e.KeyValue ==8 )
+					if (e.KeyValue == (int) Keys.Back)
 					{
 						if (pos>0 && s[pos-1]=='>')
 						{
@@ -1819,7 +1819,7 @@ namespace Transcribent
 						}
 					}
 
-					if (e.KeyValue==46)
+					if (e.KeyValue == (int) Keys.Delete)
 					{
 						if (pos <s.Length  && s[pos]=='<')
 						{
@@ -1829,23 +1829,23 @@ namespace Transcribent
 					}
 	
 					// trick with the > and < key
-					if ((int) e.KeyCode==190 && e.Shift)
+					if (e.KeyCode==Keys.OemPeriod && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
 					}
-					if ((int) e.KeyCode==188 && e.Shift)
+					if (e.KeyCode==Keys.Oemcomma && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
 					}
-					if ((int) e.KeyCode==55 && e.Shift)
+					if (e.KeyCode==Keys.D7 && e.Shift)
 					{
 						selection[0]=pos;
 						selection[1]=1;
 					}
 					// trick with the delete key
-					if (e.KeyValue==8 || e.KeyValue == 46)
+					if (e.KeyValue == (int) Keys.Back || e.KeyValue == (int) Keys.Delete)
 					{
 						if (activeTagPosition==2)
 						{
@@ -1869,13 +1869,13 @@ namespace Transcribent
 						}
 					}
 					// CTRL arrow keys
-					if (e.KeyValue ==37 && pos>0 && s[pos-1]=='>')
+					if (e.KeyValue == (int) Keys.Left && pos>0 && s[pos-1]=='>')
 					{
 						int l = s.Substring(0,pos-1).LastIndexOf('<');
 						transcriptieBox.Select(l+1,0);
 					}
 
-					if (e.KeyValue ==39 && pos<s.Length && s[pos]=='<')
+					if (e.KeyValue == (int) Keys.Right && pos<s.Length && s[pos]=='<')
 					{
 						int r = s.Substring(pos).IndexOf('>');
 						transcriptieBox.Select(pos+r,0);
@@ -1885,7 +1885,7 @@ namespace Transcribent
 				}
 				else
 				{
-					if (e.KeyValue>=65 && e.KeyValue <=90) 
+					if (e.KeyValue >= (int) Keys.A && e.KeyValue <= (int) Keys.Z) 
 					{
 						overruledSuggestion = transcriptieBox.SelectedText;
 					}
@@ -2459,7 +2459,7 @@ namespace Transcribent
 			{
 				if (appState.autoCompletion)	
 				{
-					if (activeTagPosition==1 &&  e.KeyValue>=65 && e.KeyValue <= 90 && !e.Control && !e.Alt && !e.Shift)
+					if (activeTagPosition==1 &&  e.KeyValue >= (int) Keys.A && e.KeyValue <= (int) Keys.Z && !e.Control && !e.Alt && !e.Shift)
 					{
 						statusBar.Text ="";
 						string astring2 = transcriptieBox.Text.Substring(0,transcriptieBox.SelectionStart);
