@@ -1517,10 +1517,10 @@ namespace Transcribent
 			XmlTextReader xmlReader = new XmlTextReader(sReader);
 			xmlReader.XmlResolver = null;
 
-			// create validator for xml data
-			XmlReaderSettings validator = new XmlReaderSettings();
-			validator.XmlResolver = null;
-			XmlSchemaSet schemaCollection = new XmlSchemaSet();
+			// create validating settings for xml data
+			XmlReaderSettings settings = new XmlReaderSettings();
+			settings.XmlResolver = null;
+			XmlSchemaSet schemas = new XmlSchemaSet();
 			ValidationError = false;
 			ValidationErrors = "";
 
@@ -1529,11 +1529,11 @@ namespace Transcribent
 			try 
 			{
 				// add database XSD schema
-				using (XmlTextReader schemaReader = new XmlTextReader(path+"Xsd/Archieven.xsd")) schemaCollection.Add(null, schemaReader);
-				validator.Schemas.Add( schemaCollection );
-				validator.ValidationType = ValidationType.Schema;
-				validator.ValidationEventHandler += eventHandler;
-				XmlReader reader = XmlReader.Create(xmlReader, validator);
+				using (XmlTextReader schemaReader = new XmlTextReader(path+"Xsd/Archieven.xsd")) schemas.Add(null, schemaReader);
+				settings.Schemas.Add( schemas );
+				settings.ValidationType = ValidationType.Schema;
+				settings.ValidationEventHandler += eventHandler;
+				XmlReader reader = XmlReader.Create(xmlReader, settings);
 			
 				// read through XML data
 				do{}
@@ -1584,10 +1584,10 @@ namespace Transcribent
 		private  void SaveAppState()
 		{
 			// serializes the state into xml
-			XmlSerializer writer = new XmlSerializer(typeof(AppState));
+			XmlSerializer serializer = new XmlSerializer(typeof(AppState));
            XmlTextWriter textWriter = new XmlTextWriter(path+"Xml/Transcribent.xml", System.Text.Encoding.UTF8);
            textWriter.Formatting = Formatting.None;
-           writer.Serialize(textWriter, appState); 
+           serializer.Serialize(textWriter, appState); 
 		   textWriter.Close();
 	   }
 		private AppState  LoadAppState()
@@ -1595,11 +1595,11 @@ namespace Transcribent
 			// deserializes the xml into a new state
 			if (System.IO.File.Exists(path+"Xml/Transcribent.xml"))
 			{
-				XmlSerializer writer = new XmlSerializer(typeof(AppState));
+				XmlSerializer serializer = new XmlSerializer(typeof(AppState));
 				XmlTextReader textReader = new XmlTextReader(path+"Xml/Transcribent.xml");
 				try
 				{
-					appState = (AppState) writer.Deserialize(textReader);
+					appState = (AppState) serializer.Deserialize(textReader);
 				}
 				finally
 				{
@@ -2462,11 +2462,11 @@ namespace Transcribent
 					if (activeTagPosition==1 &&  e.KeyValue >= (int) Keys.A && e.KeyValue <= (int) Keys.Z && !e.Control && !e.Alt && !e.Shift)
 					{
 						statusBar.Text ="";
-						string astring2 = transcriptieBox.Text.Substring(0,transcriptieBox.SelectionStart);
+						string textBeforeCaret = transcriptieBox.Text.Substring(0,transcriptieBox.SelectionStart);
 						XmlNode node = this.activeFolio.SelectSingleNode(activeXpath);
 						string nodeText = System.Text.RegularExpressions.Regex.Replace(node.InnerXml,@"[^a-z0-9 ]","",RegexOptions.IgnoreCase);
 						Regex r = new System.Text.RegularExpressions.Regex("[a-z]{3,100}$", RegexOptions.IgnoreCase);
-						Match m = r.Match(astring2);
+						Match m = r.Match(textBeforeCaret);
 						if (m.Success)
 						{
 
