@@ -88,7 +88,7 @@ namespace Transcribent
 		private string overruledSuggestion="";
 		private int activeTagPosition = 0;
 		private int[] activeTagSelection = new int[]{-1,0};
-		private HybridDictionary dict = new HybridDictionary();
+		private HybridDictionary nodeTypes = new HybridDictionary();
 		private System.Windows.Forms.ContextMenu contextMenu;
 		private string capChars = "QWERTYUIOPASDFGHJKLZXCVBNM,.?/;:[]{}=-_+|!@#$%^&*()";
 		private string smallChars = "qwertyuiopasdfghjklzxcvbnm";
@@ -102,7 +102,7 @@ namespace Transcribent
 		private Hashtable wordTable = new Hashtable();
 		private Hashtable crossTable = new Hashtable();
 		private Hashtable elementTable = new Hashtable();
-		private Ontology o;
+		private Ontology checkedOntology;
 		private System.Windows.Forms.MenuItem memoryItem;
 		private bool doSuggestions = true;
 		string[] memory = new string[memoryMax];
@@ -1710,8 +1710,8 @@ namespace Transcribent
 			try
 			{
 				// load ontologie for normalization
-				o = new Ontology();
-				o.Load(path+"Xml/GroupsChecked.xml");
+				checkedOntology = new Ontology();
+				checkedOntology.Load(path+"Xml/GroupsChecked.xml");
 			}
 			catch
 			{
@@ -2111,9 +2111,9 @@ namespace Transcribent
 		}
 		private int getNodeType(string name)
 		{
-			if (dict.Contains(name))
+			if (nodeTypes.Contains(name))
 			{
-				return (int) dict[name];
+				return (int) nodeTypes[name];
 			}
 			int result=-1;
 			NameTable nt = new NameTable ();
@@ -2140,7 +2140,7 @@ namespace Transcribent
 			{
 				result=2;
 			}
-			dict.Add(name,result);
+			nodeTypes.Add(name,result);
 			return result;
 		}
 		private void myWebBrowser_NavigateError(object sender, AxSHDocVw.DWebBrowserEvents2_NavigateErrorEvent e)
@@ -3029,8 +3029,8 @@ namespace Transcribent
 			// as in Normalize: the controls on the main window's thread, the work on a copy of the archives
 			XmlDocument copy = null;
 			Invoke(new MethodInvoker(delegate { statusBar.Text = "Bezig met toevoegen normaalvormen..."; checknormItem.Enabled = false; copy = (XmlDocument) archieven.Clone(); }));
-			o.Parse(copy, appState.Threshold);
-			o.Save(path+"Xml/GroupsChecked_new.xml");
+			checkedOntology.Parse(copy, appState.Threshold);
+			checkedOntology.Save(path+"Xml/GroupsChecked_new.xml");
 			Invoke(new MethodInvoker(delegate { statusBar.Text = "Gereed met toevoegen normaalvormen..."; checknormItem.Enabled = true; }));
 		}
 		public void ShowStatus(string text)
