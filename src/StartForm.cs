@@ -629,8 +629,7 @@ namespace Transcribent
 			{
 				if (xsltThread == null || !xsltThread.IsAlive)
 				{
-					ThreadStart newThread = new ThreadStart(generateHTML);
-					xsltThread = new Thread(newThread);
+					xsltThread = new Thread(new ThreadStart(generateHTML));
 					xsltThread.Priority = ThreadPriority.Normal;
 					xsltThread.Start();
 				}
@@ -2981,8 +2980,7 @@ namespace Transcribent
 		{
 			try
 			{
-				ThreadStart newThread = new ThreadStart(Normalize);
-				Thread normThread = new Thread(newThread);
+				Thread normThread = new Thread(new ThreadStart(Normalize));
 				normThread.Priority = ThreadPriority.BelowNormal;
 				normThread.Start();
 			}
@@ -3014,8 +3012,7 @@ namespace Transcribent
 		{
 			try
 			{
-				ThreadStart newThread = new ThreadStart(AddNorm);
-				Thread normThread = new Thread(newThread);
+				Thread normThread = new Thread(new ThreadStart(AddNorm));
 				normThread.Priority = ThreadPriority.Normal;
 				normThread.Start();
 			}
@@ -3049,8 +3046,7 @@ namespace Transcribent
 
 				if (xsltThread == null || !xsltThread.IsAlive)
 				{
-					ThreadStart newThread = new ThreadStart(showHtml);
-					xsltThread = new Thread(newThread);
+					xsltThread = new Thread(new ThreadStart(showHtml));
 					xsltThread.Priority = ThreadPriority.BelowNormal;
 					xsltThread.Start();
 				}
