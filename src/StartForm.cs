@@ -2572,7 +2572,7 @@ namespace Transcribent
 			Hashtable result = new Hashtable();
 			int index=0;
 			ArrayList overall = new ArrayList();
-			string best="bla";
+			string best="";
 			int threshholdperc = appState.thresholdPercentage;
 			int threshhold = appState.thresholdTotal;
 			int last=-1;
@@ -2624,7 +2624,7 @@ namespace Transcribent
 				{
 					// best word found, divides threshhold%
 					last = index;
-					overall.Add(best.ToString());
+					overall.Add(best);
 				}
 				else
 				{
