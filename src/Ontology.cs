@@ -53,10 +53,9 @@ namespace Transcribent
 				{ 
 					string id = groups.Add(wrdm.name,clo);
 					//kleur de woorden van de groep
-					foreach (object obj in clo)
+					foreach (Word w in clo)
 					{ 
-						Word wtmp = (Word) obj;
-						wtmp.grpid=id;
+						w.grpid=id;
 					}
 				}
 				wrdm = words.Max(); //en ga dan zo door

@@ -54,9 +54,8 @@ namespace Transcribent
 		/// <returns>het woord, of null.</returns>
 		public Word Find(string name)
 		{ 
-			foreach (object obj in items)
+			foreach (Word w in items)
 			{
-				Word w = (Word) obj;
 				if (w.name.Equals(name)) return w;
 			}
 			return null;
@@ -70,9 +69,8 @@ namespace Transcribent
 		{
 			int max=int.MinValue;
 			Word maxw = null;
-			foreach (object obj in items)
+			foreach (Word w in items)
 			{
-				Word w = (Word) obj;
 				if (w.count>max && w.grpid.Equals("G0000"))
 				{
 					maxw=w;
@@ -90,9 +88,8 @@ namespace Transcribent
 		public ArrayList Closest(string name, double maxdist)
 		{
 			ArrayList closest = new ArrayList();
-			foreach (object obj in items)
+			foreach (Word w in items)
 			{
-				Word w = (Word) obj;
 				double dist = w.Dist(name);
 				if (dist<=maxdist && w.grpid.Equals("G0000")) closest.Add(w);				
 			}
