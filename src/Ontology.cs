@@ -35,7 +35,7 @@ namespace Transcribent
 			XmlNodeList nodes = doc.SelectNodes("//*[count(*)=0][text()!=''][count(ancestor::Transcriptie)=1]");
 			foreach (XmlNode node in nodes)
 			{
-				string txt = SoundEx(node.InnerText);
+				string txt = Simplify(node.InnerText);
 				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 				//en voer de woorden in
 				foreach (string wrd in wrds)
@@ -118,12 +118,11 @@ namespace Transcribent
 		/// </summary>
 		/// <param name="text">woord</param>
 		/// <returns>vereenvoudigde tekst</returns>
-		private string SoundEx(string text)
+		private string Simplify(string text)
 		{
 
 			//geen cijfers of interpunctie
-			string soundex = System.Text.RegularExpressions.Regex.Replace(text,"[^a-z\\s]",string.Empty,System.Text.RegularExpressions.RegexOptions.IgnoreCase).ToLower();
-			return soundex;
+			return System.Text.RegularExpressions.Regex.Replace(text,"[^a-z\\s]",string.Empty,System.Text.RegularExpressions.RegexOptions.IgnoreCase).ToLower();
 		}
 
 		/// <summary>
@@ -138,7 +137,7 @@ namespace Transcribent
 			foreach (XmlNode node in nodes)
 			{
 				//zoek alle woorden
-				string txt = SoundEx(node.InnerText);
+				string txt = Simplify(node.InnerText);
 				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
 				//en verwerk ze één voor één
 				foreach (string wrd in wrds)
@@ -229,9 +228,9 @@ namespace Transcribent
 			foreach (XmlNode node in nodes)
 			{
 				//...verzamel de woorden die onderdeel zijn van de ontologie...
-				string txt = SoundEx(node.InnerText);
+				string txt = Simplify(node.InnerText);
 				string[] wrds = txt.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries);
-				string soundex="";
+				string norm="";
 				foreach (string wrd in wrds)
 				{ 
 					Word w = words.Find(wrd);
@@ -240,15 +239,15 @@ namespace Transcribent
 						WordGroup grp = groups.Find(w.grpid);
 						if (grp!=null)
 						{ 
-							soundex+=(grp.name+" ");
+							norm+=(grp.name+" ");
 						}
 					}
 				}
 
 				//...en voeg een extra attribuut toe...
 				XmlAttribute att = doc.CreateAttribute("Norm");
-				if (soundex.Length>1) soundex=soundex.Substring(0,soundex.Length-1); //afkappen laatste spatie
-				att.InnerText = soundex;
+				if (norm.Length>1) norm=norm.Substring(0,norm.Length-1); //afkappen laatste spatie
+				att.InnerText = norm;
 				node.Attributes.Append(att); //...en die geef je in de xml-instantie mee
 			}
 			return doc; //en schenk de aangepaste instantie terug
