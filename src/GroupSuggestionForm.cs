@@ -85,7 +85,7 @@ namespace Transcribent
 			this.stopBox.Size = new System.Drawing.Size(144, 32);
 			this.stopBox.TabIndex = 14;
 			this.stopBox.Text = "Ik wil geen suggesties meer geven.";
-			this.stopBox.CheckedChanged += new System.EventHandler(this.newGroupBox_CheckedChanged);
+			this.stopBox.CheckedChanged += new System.EventHandler(this.stopBox_CheckedChanged);
 			// 
 			// elementBox
 			// 
@@ -166,7 +166,7 @@ namespace Transcribent
 			}
 		}
 
-		private void newGroupBox_CheckedChanged(object sender, System.EventArgs e)
+		private void stopBox_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (stopBox.Checked) stopSuggestions=true;
 		}
